@@ -80,7 +80,7 @@ public static class AIScript
 				if(xx[i] < 0 || xx[i] >= GridScript.GridTX) continue;
 				if(zz[i] < 0 || zz[i] >= GridScript.GridTZ) continue;
 
-				if(GridScript.CurrentGrid[xx[i], zz[i]].Type == GridScript.GridType.Wall)
+				if(GridScript.CurrentGrid[xx[i], zz[i]].Type == 1)
 				{
 					// A wall zeroes the step, so this ray stays on the wall cell and sees nothing
 					// behind it.
@@ -140,7 +140,7 @@ public static class AIScript
 		if(All_Action[GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].AI_action_index] == Action.End) GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].AI_action_index = GetNewActionIndex();
 
 		{
-			GridScript.ResetGrid(GridScript.GridStatus.RESET);
+			GridScript.ResetGrid(0);
 
 			int ci = GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].GameCharacterInstanceIndex;
 			AI_ap = GameScript.GameCharacters[ci].AP;
@@ -217,7 +217,7 @@ public static class AIScript
 			for(int bi = 0; bi < GameScript.TotalBoardUnit; bi++)
 			{
 				int cj = GameScript.BoardUnit[bi].GameCharacterInstanceIndex;
-				if(GameScript.GameCharacters[cj].SIDE != CharacterDataScript.Side.Player) continue;
+				if(GameScript.GameCharacters[cj].SIDE != CharacterDataScript.Side.Friend) continue;
 				
 				Vector3 dest = GridScript.CurrentGrid[GameScript.BoardUnit[bi].XCase, GameScript.BoardUnit[bi].ZCase].Center;
 				float d = Vector3.Distance(dest, source);
@@ -238,7 +238,7 @@ public static class AIScript
 			for(int bi = 0; bi < GameScript.TotalBoardUnit; bi++)
 			{
 				int cj = GameScript.BoardUnit[bi].GameCharacterInstanceIndex;
-				if(GameScript.GameCharacters[cj].SIDE != CharacterDataScript.Side.Player) continue;
+				if(GameScript.GameCharacters[cj].SIDE != CharacterDataScript.Side.Friend) continue;
 				
 				all += GridScript.CurrentGrid[GameScript.BoardUnit[bi].XCase, GameScript.BoardUnit[bi].ZCase].Center;				
 				all_dist += 1;
@@ -284,7 +284,7 @@ public static class AIScript
 		if(path_len  > GridScript.AllWayPoint[0].xcaselist.Count) path_len = GridScript.AllWayPoint[0].xcaselist.Count;
 		
 		x_dest = GridScript.AllWayPoint[0].xcaselist[path_len - 1];
-		z_dest = GridScript.AllWayPoint[0].zcaselist[path_len - 1];		GridScript.ResetGrid(GridScript.GridStatus.RESET);
+		z_dest = GridScript.AllWayPoint[0].zcaselist[path_len - 1];		GridScript.ResetGrid(0);
 		
 		// The move grid is rebuilt so the second AddWayPoint plots a path to the shortened
 		// destination only.
@@ -373,7 +373,7 @@ public static class AIScript
 		bool ret = false;
 
 		AttackBuilderScript.BuildListAttack();
-		GridScript.ResetGrid(GridScript.GridStatus.RANGE_ATTACK);
+		GridScript.ResetGrid(70);
 		bool only_in_my_range_ = false;
 		int current_orientation = GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].Orientation;
 		AttackBuilderScript.OriginalOrientationFrom = current_orientation;

@@ -435,10 +435,10 @@ public static class DialogScript
 			break;
 		
 		case 3:
-			if((TheJoyScript.JoyButton & TheJoyScript.JoyMask.BUTTON_A) > 0)
+			if((TheJoyScript.JoyButton & TheJoyScript.JOY_A) > 0)
 			{
 				DialogDismissed = true;
-				TheJoyScript.JoyRebond |= TheJoyScript.JoyMask.BUTTON_A;
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 			}
 			break;
 		
@@ -567,7 +567,7 @@ public static class DialogScript
 								DialogStatus = 3;
 								// Marks button A as already pressed so a press still held from
 								// earlier does not dismiss the prompt on the frame it appears.
-								TheJoyScript.JoyRebond |= TheJoyScript.JoyMask.BUTTON_A;
+								TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 								FlashingButton = 1;
 							}
 						}

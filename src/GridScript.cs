@@ -690,7 +690,7 @@ public static class GridScript
 		UpdateGridOccupied();
 	}
 	
-	public static void SetGridSelectColor(Color32 Select, Color32 Line, Color32 SelectLine, bool flashanim)
+	public static void SetGridSelectColor(Color32 Select, Color32 Line, Color32 SelectLine, bool flashanim=false)
 	{
 		GridSelectColor=Select;
 		GridSelectLineColor=SelectLine;

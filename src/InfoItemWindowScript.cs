@@ -214,7 +214,7 @@ public class InfoItemWindowScript {
 	/// side 0 slides in from the left and any other value from the right. i_mode is stored at once,
 	/// even while an older item is still sliding out.
 	/// </summary>
-	public void SetActiveItemIndex(int index, int side, float y, int i_mode)
+	public void SetActiveItemIndex(int index, int side, float y, int i_mode=0)
 	{
 		ItemMode = i_mode;
 		NextItemIndex = index;

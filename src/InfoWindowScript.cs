@@ -57,7 +57,7 @@ public class InfoWindowScript {
 	{
 		CharacterDataScript.CharacterID cid = GameScript.GameCharacters[CharacterIndex].ID;
 		// A different frame sprite marks player units from the others.
-		if((GameScript.GameCharacters[CharacterIndex].SIDE == GameScript.SIDE.PLAYER))
+		if((GameScript.GameCharacters[CharacterIndex].SIDE == CharacterDataScript.Side.Friend))
 			CadreSpr = 80;
 		else
 			CadreSpr = 81;

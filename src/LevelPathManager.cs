@@ -287,7 +287,7 @@ public class LevelPathManager
         Vector3 normal = pathData.pathPlane.localToWorldRotation * cachedUpVector;
         // The target passed here is the clamped point in plane space, not moved back to world
         // space.
-        MathFcns.GetRotationTowardPoint(pathData.pathPlane.planeCenter, newPathPointPosOnAxis, normal, ref outRotationToIntersection);
+        MathFcns.GetRotationTowardPoint(pathData.pathPlane.planeCenter, newPathPointPosOnAxis, normal, out outRotationToIntersection);
 
         pointToCastOnAxis = pathData.pathPlane.localToWorldRotation * newPathPointPosOnAxis;
         pathPos = pointToCastOnAxis + pathData.pathPlane.planeCenter;
@@ -306,7 +306,7 @@ public class LevelPathManager
         // centre.
         Vector3 testPoint = newPathPointPosOnAxis + pathData.pathPlane.planeCenter;
         Vector3 normal = pathData.pathPlane.localToWorldRotation * cachedUpVector;
-        MathFcns.GetRotationTowardPoint(pathData.pathPlane.planeCenter, testPoint, normal, ref outRotationToIntersection);
+        MathFcns.GetRotationTowardPoint(pathData.pathPlane.planeCenter, testPoint, normal, out outRotationToIntersection);
 
         float perc = percPath * pathData.pathPlane.radiusX;
 
@@ -894,7 +894,7 @@ public class LevelPathManager
 			Vector3 checkPosition = pointInPath;
 			float checkPercent = percentageFromPath;
 
-			percentageFromPath = MathFcns.GetClosetPointOnALine(levelPath.pathPoints[index].pathPlane.planeCenter, levelPath.pathPoints[index + 1].pathPlane.planeCenter, point, ref pointInPath);
+			percentageFromPath = MathFcns.GetClosetPointOnALine(levelPath.pathPoints[index].pathPlane.planeCenter, levelPath.pathPoints[index + 1].pathPlane.planeCenter, point, out pointInPath);
 
 			// A projection near the start of the segment (at most 0.1 along it) means the point
 			// may belong to the previous segment.

@@ -9,7 +9,7 @@ public static class PHASE_game_over{
         TurnBarScript.YDestTurnBar=-300.0f;
 		MusicManagerScript.ChangeMood(MusicManagerScript.Mood.None, false);
 		// Marks A as held so a press carried over from the previous phase does not skip the text.
-		TheJoyScript.JoyRebond|=JoyScript.JB_A;
+		TheJoyScript.JoyRebond|=TheJoyScript.JOY_A;
 		channel=GameController.PlayExtra2D(GameController.GCO.Sound_GameOver, 0.7f, 1.0f, 0.0f);
     	CameraCinemaScript.Stop(-1.0f);
     }
@@ -21,7 +21,7 @@ public static class PHASE_game_over{
 		GameScript.CameraIntroRotationDest+=dt*2.0f;
 		int end=Text3DScript.Update(dt);
 		// A press while the text is at stage 1 closes it and stops the jingle early.
-		if(end==1 && (TheJoyScript.JoyButton&JoyScript.JB_A)!=0){
+		if(end==1 && (TheJoyScript.JoyButton&TheJoyScript.JOY_A)!=0){
 			Text3DScript.CloseNow();
 			GameController.PlayExtra2D(GameController.GCO.Sound_ValidationShort, 0.7f, 1.0f, 0.0f);
 			if(channel>=0){

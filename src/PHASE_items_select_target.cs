@@ -59,8 +59,8 @@ public static class PHASE_items_select_target{
 		GameScript.MoveCameraGame(dt, true, 2.0f, 1.0f);
 		GridScript.DrawGrid(dt);
 
-	    if((TheJoyScript.JoyButton&JoyScript.JB_A)!=0){
-            TheJoyScript.JoyRebond|=JoyScript.JB_A;
+	    if((TheJoyScript.JoyButton&TheJoyScript.JOY_A)!=0){
+            TheJoyScript.JoyRebond|=TheJoyScript.JOY_A;
             GridScript.RayCastGridSelection();
             // Confirming needs a second press on the cell already chosen, and only if it passed
             // the carry check.
@@ -75,10 +75,10 @@ public static class PHASE_items_select_target{
             }
         }
 	    
-	    if((TheJoyScript.JoyButton&JoyScript.JB_B)!=0){
+	    if((TheJoyScript.JoyButton&TheJoyScript.JOY_B)!=0){
 	        GameScript.InfoWindow[1].SetActiveCharacterIndex(-1, 1, 430.0f);
 		    GameScript.InfoWindow[0].SetActiveCharacterIndex(-1, 0, 430.0f);
-            TheJoyScript.JoyRebond|=JoyScript.JB_B;
+            TheJoyScript.JoyRebond|=TheJoyScript.JOY_B;
 	        PHASE_items_window.Start();
 	        GameController.PlayExtra2D(GameController.GCO.Sound_Back, 0.5f, 1.0f, 0.0f);
 	        ItemBuilderScript.ResetItemsIndicators();

@@ -296,7 +296,7 @@ public static void Update(float dt)
 				ThePhase++;
 				if (FromActionBreak)
 				{
-					MusicManagerScript.ChangeMood(MusicManagerScript.Mood.None);
+					MusicManagerScript.ChangeMood(MusicManagerScript.Mood.None, true);
 				}
 			}
 			break;
@@ -315,11 +315,11 @@ public static void Update(float dt)
 				{
 					if (GameScript.GameCharacters[GameScript.BoardUnit[AttackBuilderScript.indexBoardUnit_to].GameCharacterInstanceIndex].SIDE == 0)
 					{
-						MusicManagerScript.ChangeMood(MusicManagerScript.Mood.PlayerTurn);
+						MusicManagerScript.ChangeMood(MusicManagerScript.Mood.PlayerTurn, true);
 					}
 					else
 					{
-						MusicManagerScript.ChangeMood(MusicManagerScript.Mood.EnemyTurn);
+						MusicManagerScript.ChangeMood(MusicManagerScript.Mood.EnemyTurn, true);
 					}
 				}
 				if (CurrentAttackPlaying>=AttackBuilderScript.TotalAttackSelected)
@@ -401,7 +401,7 @@ public static void Update(float dt)
 				{
 					// Marks A as held so the press that ended the attack does not also confirm
 					// phase 6.
-					TheJoyScript.JoyRebond |= TheJoyScript.Joy.BUTTON_A;
+					TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 					HelpBarScript.AddHelp(HelpBarScript.Control.MOUSE_LEFT,AllTextScript.TXT.CONTINUE);
 					ThePhase = 6;
 				}
@@ -430,7 +430,7 @@ public static void Update(float dt)
 			}
 			if (TotalXP==0)
 			{
-				TheJoyScript.JoyRebond |= TheJoyScript.Joy.BUTTON_A;
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 				HelpBarScript.AddHelp(HelpBarScript.Control.MOUSE_LEFT,AllTextScript.TXT.CONTINUE);
 				ThePhase = 6;
 				GameController.Stop3DLocked(ChannelLocked);
@@ -446,7 +446,7 @@ public static void Update(float dt)
 			}
 			break;
 		case 6:
-			if ((TheJoyScript.JoyButton & TheJoyScript.Joy.BUTTON_A) != 0)
+			if ((TheJoyScript.JoyButton & TheJoyScript.JOY_A) != 0)
 			{
 				GameScript.InfoWindow[0].SetActiveCharacterIndex(-1, 0, 430);
 				GameController.PlayExtra2D(GameController.GCO.Sound_ValidationShort,0.8f,1.0f,0);

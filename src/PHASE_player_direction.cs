@@ -17,16 +17,16 @@ public static void Start ()
 	// The unit cannot move again this turn once it is choosing a facing.
 	GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].CanMove = false;
 	// Ignores the A press still held from the previous phase.
-	TheJoyScript.JoyRebond |= TheJoyScript.Joy.BUTTON_A;
+	TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 }
 public static void Update(float dt)
 {
 	GameScript.MoveCameraGame(dt,true,2.0f,1.0f);
 	GridScript.DrawGrid(dt);
 	GridScript.DrawSelectDirection(dt);
-	if ((TheJoyScript.JoyButton & TheJoyScript.Joy.BUTTON_A) > 0)
+	if ((TheJoyScript.JoyButton & TheJoyScript.JOY_A) > 0)
 	{
-		TheJoyScript.JoyRebond |= TheJoyScript.Joy.BUTTON_A;
+		TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 		int touch = GridScript.RayCastGridSelectDirection();
 		if (touch>=0)
 		{

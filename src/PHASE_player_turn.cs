@@ -58,9 +58,9 @@ public static void Start ()
 public static void Update(float dt)
 {
 	GameScript.MoveCameraGame(dt,false,1.0f,1.0f);
-	if (Text3DScript.GetTimeTransition())
+	if (Text3DScript.GetTimeTransition(0.5f))
 	{
-		MusicManagerScript.ChangeMood(MusicManagerScript.Mood.PlayerTurn);
+		MusicManagerScript.ChangeMood(MusicManagerScript.Mood.PlayerTurn,false);
 	}
 	int state = Text3DScript.Update(dt);
 	// State 3 means the turn banner has finished.

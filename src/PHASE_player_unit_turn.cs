@@ -36,9 +36,9 @@ public static void Update(float dt)
 	{
 		GameScript.CommandWindow.Run(dt);
 	}
-	if ((TheJoyScript.JoyButton & TheJoyScript.Joy.BUTTON_A)>0)
+	if ((TheJoyScript.JoyButton & TheJoyScript.JOY_A)>0)
 	{
-		TheJoyScript.JoyRebond |= TheJoyScript.Joy.BUTTON_A;
+		TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 		GridScript.RayCastGridSelection();
 	}
 	GridScript.DrawGrid(dt);
@@ -137,9 +137,9 @@ public static void Update(float dt)
 		}
 	}
 
-	if ((TheJoyScript.JoyButton & TheJoyScript.Joy.BUTTON_A)>0)
+	if ((TheJoyScript.JoyButton & TheJoyScript.JOY_A)>0)
 	{
-		TheJoyScript.JoyRebond |= TheJoyScript.Joy.BUTTON_A;
+		TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 		if (slot==GameScript.CurrentBoardUnitSelected && GridScript.RayCastGridCursor())
 		{
 			PHASE_command_window.Start();

@@ -309,7 +309,7 @@ public class SpriteRenderer : MonoBehaviour {
     /// be below the number of layers given to InitFontSystem. pos is the string's left edge, or its
     /// center when xcentered is set.
     /// </summary>
-    public void Insert2DFont32(byte list, Vector3 pos, Vector3 scale, Color32 col, string str, FontStyle fs, bool xcentered)
+    public void Insert2DFont32(byte list, Vector3 pos, Vector3 scale, Color32 col, string str, FontStyle fs, bool xcentered=false)
     {
         if (CurrentFontRecord == TheFontRecord.Length)
         { 

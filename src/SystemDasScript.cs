@@ -182,7 +182,7 @@ public static class SystemDasScript {
 		int currentplayerindex = GameScript.CurrentBoardUnitSelected;
 		// Units are split into two sides: ally or neutral is 0, everything else 1.
 		int currentside = 1;
-		if(GameScript.GameCharacters[GameScript.BoardUnit[currentplayerindex].GameCharacterInstanceIndex].SIDE==CharacterInfo.Side.ALLY_OR_NEUTRAL)
+		if(GameScript.GameCharacters[GameScript.BoardUnit[currentplayerindex].GameCharacterInstanceIndex].SIDE==CharacterDataScript.Side.Friend)
 			currentside = 0;
 		HasNewActionBreak = false;
 		// The board awareness is cleared first so each call rebuilds it from the current path.
@@ -196,7 +196,7 @@ public static class SystemDasScript {
 		{
 			int gi = GameScript.BoardUnit[cpt].GameCharacterInstanceIndex;
 			int side = 1;
-			if(GameScript.GameCharacters[gi].SIDE==CharacterInfo.Side.ALLY_OR_NEUTRAL)
+			if(GameScript.GameCharacters[gi].SIDE==CharacterDataScript.Side.Friend)
 				side = 0;
 			int hp = GameScript.GameCharacters[gi].HP;
 			// not allied and not dead 

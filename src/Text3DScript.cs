@@ -275,7 +275,7 @@ public static class Text3DScript {
 
             GameController.SpriteOverlay.SetRenderingParametersIndex(3);
 
-            Color32[] cc2 = new Color32[4];
+            cc2 = new Color32[4];
             cc2[0] = new Color32(0, 0, 0, (byte)100);
             cc2[1] = new Color32(0, 0, 0, (byte)100);
             cc2[2] = new Color32(0, 0, 0, (byte)255);

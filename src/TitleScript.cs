@@ -98,7 +98,7 @@ public static class TitleScript
         {
             // Every language loads the same "title" picture; only the pair of menu textures
             // changes with the language.
-            case GameController.LANGUAGES.ENGLISH :
+            case 0 :
                 
                 // Title new texture
                 TitleScr = Resources.Load("title", typeof(Texture2D)) as Texture2D;
@@ -109,7 +109,7 @@ public static class TitleScript
                 break;
 
             // Loads the Japanese pair of menu textures.
-            case GameController.LANGUAGES.JAPANESE:
+            case 1:
 
                 // Title new texture
                 TitleScr = Resources.Load("title", typeof(Texture2D)) as Texture2D;
@@ -119,7 +119,7 @@ public static class TitleScript
                 break;
 
             // Loads the French pair of menu textures.
-            case GameController.LANGUAGES.FRENCH:
+            case 2:
 
                 // Title new texture
                 TitleScr = Resources.Load("title", typeof(Texture2D)) as Texture2D;
@@ -496,7 +496,7 @@ public static class TitleScript
         }
         
         // Current Choice not selected ?
-        if ((TheJoyScript.JoyButton & (uint)(JoystickScript.JOY.MOUSE_BUTTON_LEFT)) != 0 && Decided < 0)
+        if ((TheJoyScript.JoyButton & (uint)(TheJoyScript.JOY_A)) != 0 && Decided < 0)
         {
             // Resetting ZoomCpt starts the confirmation timer: the blink and the exit request both
             // wait until ZoomCpt passes 2, which takes about 0.5 s.
