@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 
 public class Player
@@ -18,8 +19,8 @@ public class Player
 	public Player(TextWriter output)
 	{
 		this.output = output;
-		ResetGame();
 		Host.Reset();
+		ResetGame();
 		Host.Output = delegate(string s) { output.WriteLine(s); };
 		RegisterAssets();
 		Host.RegisterScene("RoomLeonceTavern", BuildTavern);
@@ -28,13 +29,23 @@ public class Player
 
 	public string PhaseGame { get { return PhaseGameField.GetValue(null).ToString(); } }
 
-	// Each start is a new game: the game's static state goes back to its first values, as in a new
-	// process.
+	// Each start is a new game: the game's static fields go back to their first values, as Unity does
+	// with a new domain: cleared, then each type's static initializer runs again.
 	static void ResetGame()
 	{
 		foreach (Type t in typeof(GameController).Assembly.GetTypes())
 		{
-			if (t.TypeInitializer != null && !t.ContainsGenericParameters) t.TypeInitializer.Invoke(null, null);
+			if (t.ContainsGenericParameters) continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			}
+			if (t.TypeInitializer == null) continue;
+			DynamicMethod init = new DynamicMethod("Reinitialize" + t.Name, null, Type.EmptyTypes, t.Module, true);
+			ILGenerator il = init.GetILGenerator();
+			il.Emit(OpCodes.Call, t.TypeInitializer);
+			il.Emit(OpCodes.Ret);
+			((Action)init.CreateDelegate(typeof(Action)))();
 		}
 	}
 
@@ -68,6 +79,8 @@ public class Player
 		if (pg != lastPhaseGame) output.WriteLine("frame " + Host.Frame + ": " + pg);
 		lastPhaseGame = pg;
 		string gp = GameScript.GamePhase.ToString();
+		// The status screen's steps: 0 picks a unit, 1 fades out, 2 shows it, 100 fades back.
+		if (GameScript.GamePhase == GameScript.GamePhaseMode.PHASE_status) gp += " " + PHASE_status.Phase;
 		if (gp != lastGamePhase) output.WriteLine("frame " + Host.Frame + ": " + gp);
 		lastGamePhase = gp;
 	}
@@ -304,6 +317,14 @@ public class Player
 		Host.Register("TitleBirdsPrefab", Prefab("TitleBirdsPrefab", typeof(MeshRenderer)));
 		Host.Register("TutorialBackPrefab", Prefab("TutorialBackPrefab", typeof(MeshRenderer)));
 		Host.Register("ThermidorFX", Clip("ThermidorFX", 1.0f));
+		// The movies are blank; each runs as long as its subtitles need.
+		string[] movies = { "logo.ogv", "4", "opening.ogv", "20", "Navigation.ogv", "30", "Attack.ogv", "21", "Combo.ogv", "12", "Item.ogv", "12", "Abreaks.ogv", "18" };
+		for (int i = 0; i < movies.Length; i += 2)
+		{
+			MovieTexture m = new MovieTexture();
+			m.duration = float.Parse(movies[i + 1]);
+			Host.Register(movies[i], m);
+		}
 
 		RuntimeAnimatorController controller = new RuntimeAnimatorController();
 		controller.AddState("Idle", "GoIdle", AnimClip("Idle", 2.0f, true));

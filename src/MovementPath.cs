@@ -3,7 +3,7 @@ using System.IO;
 
 /// <summary>
 /// The planes of a path, in order. The binary layout that Read and Write share, little-endian:
-/// an int32 count, then for each plane 16 floats: planeCenter x, y, z; radiusX; radiusY;
+/// an int32 count, then for each plane 15 floats (60 bytes): planeCenter x, y, z; radiusX; radiusY;
 /// localToWorldRotation x, y, z, w; worldToLocalRotation x, y, z, w; percentage; distanceOnPath.
 /// </summary>
 public class MovementPath

@@ -346,7 +346,7 @@ namespace UnityEngine
 			AnimatorStateInfo info = new AnimatorStateInfo();
 			info.nameHash = state.GetHashCode();
 			AnimationClip c = controller == null ? null : controller.Clip(state);
-			info.normalizedTime = c == null || c.length <= 0 ? 0 : stateTime / c.length;
+			info.normalizedTime = c == null || c.length <= 0 ? 0 : Math.Max(stateTime, 0) / c.length;
 			return info;
 		}
 
@@ -359,6 +359,7 @@ namespace UnityEngine
 				state = s;
 				AnimationClip c = controller.Clip(s);
 				stateTime = c == null ? 0 : normalizedTime * c.length;
+				if (stateTime <= 0) stateTime = -1;
 			}
 		}
 
@@ -376,27 +377,25 @@ namespace UnityEngine
 				if (!controller.transitions.TryGetValue(trigger, out next)) continue;
 				triggers.Remove(trigger);
 				state = next;
-				stateTime = 0;
-				Fire(controller.Clip(state), -1, 0);
+				stateTime = -1;
 			}
 			AnimationClip clip = controller.Clip(state);
 			if (clip == null || dt <= 0) return;
 			float from = stateTime;
-			stateTime += dt;
+			stateTime = Math.Max(stateTime, 0) + dt;
+			// A looping clip starts again from its beginning, and its events with it.
+			while (clip.wrapMode == WrapMode.Loop && clip.length > 0 && stateTime >= clip.length)
+			{
+				Fire(clip, from, clip.length);
+				stateTime -= clip.length;
+				from = -1;
+			}
 			Fire(clip, from, stateTime);
 		}
 
-		// Sends the events whose time lies in (from, to], looping clips wrap around.
+		// Sends the events whose time lies in (from, to].
 		void Fire(AnimationClip clip, float from, float to)
 		{
-			if (clip == null) return;
-			if (clip.wrapMode == WrapMode.Loop && clip.length > 0 && to >= clip.length)
-			{
-				Fire(clip, from, clip.length);
-				stateTime = to - clip.length;
-				Fire(clip, -1, stateTime);
-				return;
-			}
 			foreach (AnimationEvent e in clip.eventList.ToArray())
 			{
 				if (e.time > from && e.time <= to && !destroyed) gameObject.SendMessage(e.functionName, e.stringParameter);
