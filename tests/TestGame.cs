@@ -39,6 +39,6 @@ public class TestGame
 	{
 		return Title().Run("click 640 390").Until(GameScript.GamePhaseMode.PHASE_event)
 			.Run("frames 60", "rclick 640 400").Until(GameScript.GamePhaseMode.PHASE_show_conditions)
-			.Run("frames 60", "click 640 400").Until(GameScript.GamePhaseMode.PHASE_player_unit_turn);
+			.Run("frames 150", "click 640 400").Until(GameScript.GamePhaseMode.PHASE_player_unit_turn);
 	}
 }
