@@ -48,7 +48,7 @@ public struct BoundingSphere
 
 	public bool Intersects(BoundingSphere sphere)
 	{
-		if (MathFcns.CalculateDistanceNoSqrt(center, sphere.center) < sphereSquareRadius + sphere.radiusSquared)
+		if (MathFcns.CalculateDistanceNoSqrt(center, sphere.center) < (sphereRadius + sphere.radius) * (sphereRadius + sphere.radius))
 		{
 			return true;
 		}
@@ -57,7 +57,7 @@ public struct BoundingSphere
 
 	public bool Intersects(Vector3 point, float radius)
 	{
-		if (MathFcns.CalculateDistanceNoSqrt(center, point) < sphereSquareRadius + radius * radius)
+		if (MathFcns.CalculateDistanceNoSqrt(center, point) < (sphereRadius + radius) * (sphereRadius + radius))
 		{
 			return true;
 		}

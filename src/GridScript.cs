@@ -1571,6 +1571,8 @@ public static class GridScript
 				}
 			}
 			CurrentGrid=null;
+			// The cursor object goes with the pools, so the next battle starts with it hidden.
+			CursorEnabled=false;
 			ZoneScript.Free();
 		}
 	}

@@ -29,7 +29,8 @@ namespace UnityEngine
 
 		public bool isPlaying { get { return startTime >= 0 && Time.timeSinceLevelLoad - startTime < duration; } }
 		public bool isReadyToPlay { get { return true; } }
-		public AudioClip audioClip { get { return null; } }
+		// The movie's own sound track, if the host gave one.
+		public AudioClip audioClip;
 		public bool loop;
 
 		public void Play() { startTime = Time.timeSinceLevelLoad; }

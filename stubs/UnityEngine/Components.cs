@@ -11,7 +11,6 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60.0f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000.0f;
 		public bool orthographic;
 		public float orthographicSize = 5.0f;
 		public int cullingMask = -1;
@@ -127,14 +126,12 @@ namespace UnityEngine
 		public void PlayScheduled(double dspTime) { startDsp = dspTime; pausedAt = -1; }
 		public void Stop() { startDsp = -1; pausedAt = -1; }
 		public void Pause() { if (isPlaying) pausedAt = time; }
-		public void PlayOneShot(AudioClip c) { }
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
 		public Material sharedMaterial;
-		public Material[] sharedMaterials = new Material[0];
 		public bool castShadows;
 		public bool receiveShadows;
 
@@ -151,12 +148,6 @@ namespace UnityEngine
 			set { sharedMaterial = value; ownMaterial = true; }
 		}
 		bool ownMaterial;
-
-		public Material[] materials
-		{
-			get { return sharedMaterials; }
-			set { sharedMaterials = value; }
-		}
 	}
 
 	public class MeshRenderer : Renderer
@@ -173,8 +164,6 @@ namespace UnityEngine
 			if (index >= weights.Length) Array.Resize(ref weights, index + 1);
 			weights[index] = value;
 		}
-
-		public float GetBlendShapeWeight(int index) { return index < weights.Length ? weights[index] : 0; }
 	}
 
 	public class MeshFilter : Component
@@ -335,11 +324,19 @@ namespace UnityEngine
 		public void SetTrigger(string name) { triggers.Add(name); }
 		public void ResetTrigger(string name) { triggers.Remove(name); }
 		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { bool b; return bools.TryGetValue(name, out b) && b; }
 		public void SetLookAtPosition(Vector3 p) { }
 		public void SetLookAtWeight(float w) { }
 
 		public string CurrentState { get { return state; } }
+
+		// A clone has its own triggers and parameters, as each instance has in Unity.
+		internal override object MemberwiseCloneInternal()
+		{
+			Animator a = (Animator)base.MemberwiseCloneInternal();
+			a.triggers = new HashSet<string>(triggers);
+			a.bools = new Dictionary<string, bool>(bools);
+			return a;
+		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{

@@ -27,7 +27,7 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Object && this == (Object)o; }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		internal object MemberwiseCloneInternal() { return MemberwiseClone(); }
+		internal virtual object MemberwiseCloneInternal() { return MemberwiseClone(); }
 
 		public static Object Instantiate(Object original)
 		{
@@ -121,7 +121,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -235,7 +234,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return gameObjectValue.renderer; } }
 		public Light light { get { return gameObjectValue.light; } }
 		public Animation animation { get { return gameObjectValue.animation; } }
-		public ParticleSystem particleSystem { get { return gameObjectValue.particleSystem; } }
 
 		public T GetComponent<T>() where T : Component { return gameObjectValue.GetComponent<T>(); }
 		public T[] GetComponents<T>() where T : Component { return gameObjectValue.GetComponents<T>(); }
@@ -301,15 +299,6 @@ namespace UnityEngine
 				rotation = r;
 				if (was != gameObject.activeInHierarchy) Scene.ActiveChanged(gameObject, !was);
 			}
-		}
-
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
-
-		public Transform Find(string name)
-		{
-			foreach (Transform c in children) if (c.gameObject.name == name) return c;
-			return null;
 		}
 
 		public Quaternion rotation
