@@ -377,7 +377,9 @@ public class Player
 
 		Host.Register("Punch", AnimClip("Punch", 1.0f, false, "Fouit", "RightHandImpact", "End"));
 		Host.Register("Kick", AnimClip("Kick", 1.2f, false, "Fouit", "RightFeetImpact", "End"));
-		Host.Register("MoonBlow", AnimClip("MoonBlow", 4.0f, false, "SpeedLineUp", "RightHandImpact", "RightFeetImpact", "SpeedLineNone", "LastImpact", "End"));
+		// The super attack lands as many blows as its HitNumber (12): eleven in the air, the last on landing.
+		Host.Register("MoonBlow", AnimClip("MoonBlow", 4.0f, false, "SpeedLineUp", "RightHandImpact", "RightFeetImpact", "RightHandImpact", "RightFeetImpact",
+			"RightHandImpact", "RightFeetImpact", "RightHandImpact", "RightFeetImpact", "RightHandImpact", "RightFeetImpact", "RightHandImpact", "SpeedLineNone", "LastImpact", "End"));
 		Host.Register("SwordSlashAttack", AnimClip("SwordSlashAttack", 1.2f, false, "Fouit", "SwordImpact", "End"));
 		Host.Register("Sword360Attack", AnimClip("Sword360Attack", 1.5f, false, "Fouit", "SwordImpact", "End"));
 		Host.Register("SwordJumpAttack", AnimClip("SwordJumpAttack", 1.8f, false, "Fouit", "SwordImpact", "End"));

@@ -328,6 +328,8 @@ public class AttackWindowScript
 					ArrayPosSkills[n+5] = new Vector3(TxWin+1500,n*50,1);
 					ArrayPosSkills[n] = new Vector3(TxWin,n*50,1);
 					GridScript.WayPointLeftAP += AttackDataScript.Attacks[AttackBuilderScript.ListSelectedAttackID[AttackBuilderScript.TotalAttackSelected]].ApNeeded;
+					// The button keeps its click until re-enabled: drop it, so one click removes one attack.
+					ButtonCancel.SetEnabled(true);
 					ret = 100;
 				}
 				else

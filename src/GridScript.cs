@@ -264,15 +264,26 @@ public static class GridScript
 
 		if(x==xa && z==za)
 		{
-			// Arrived slots are kept, so ShortestPathIndex stays valid after the recursion
-			// unwinds.
-			AllSearchPath[search].Arrived=true;
+			// Only the best arrived slot is kept, so ShortestPathIndex stays valid after the
+			// recursion unwinds; the others are freed, or the slots run out on long moves.
 			// Strictly shorter only, so among equal-length paths the first one found wins.
 			// Neighbour order (-x, +x, -z, +z) therefore decides ties.
 			if(AllSearchPath[search].xcaselist.Count<ShortestWayPointDistance)
 			{
+				if(ShortestPathIndex>=0)
+				{
+					AllSearchPath[ShortestPathIndex].xcaselist.Clear();
+					AllSearchPath[ShortestPathIndex].zcaselist.Clear();
+					AllSearchPath[ShortestPathIndex].Arrived=false;
+				}
+				AllSearchPath[search].Arrived=true;
 				ShortestWayPointDistance=AllSearchPath[search].xcaselist.Count;	
 				ShortestPathIndex=search;
+			}
+			else
+			{
+				AllSearchPath[search].xcaselist.Clear();
+				AllSearchPath[search].zcaselist.Clear();
 			}
 		}
 		else
