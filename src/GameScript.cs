@@ -1724,6 +1724,8 @@ public static class GameScript
 		
 		GameObject roomleoncetavern = GameObject.Find("TheRoom");
 		GameObject.DestroyImmediate( roomleoncetavern );
+		// The room is gone: the next battle's loading waits for its own room again.
+		PHASE_loading.LevelLoaded = false;
 		
 		GameController.TheCameraDialog.camera.enabled = false;
 		

@@ -425,6 +425,20 @@ namespace UnityEngine
 
 		public void AddClip(AnimationClip clip, string name) { this[name].clip = clip; }
 
+		// Each copy plays its own clips.
+		internal override object MemberwiseCloneInternal()
+		{
+			Animation a = (Animation)base.MemberwiseCloneInternal();
+			a.states = new Dictionary<string, AnimationState>();
+			foreach (KeyValuePair<string, AnimationState> s in states)
+			{
+				a[s.Key].clip = s.Value.clip;
+				a[s.Key].speed = s.Value.speed;
+			}
+			a.playing = null;
+			return a;
+		}
+
 		public bool isPlaying
 		{
 			get { return playing != null && playing.clip != null && (playing.clip.wrapMode == WrapMode.Loop || playing.time < playing.clip.length); }
