@@ -85,12 +85,22 @@ public class Player
 		lastGamePhase = gp;
 	}
 
-	// A press for one frame, then a release for one frame, at (x, y) of the 1280x720 layout, y down.
+	// The pointer comes to (x, y) of the 1280x720 layout, y down, and rests there as a hand would,
+	// then the button is pressed for one frame and released for one frame.
 	public void Click(float x, float y, int button)
 	{
-		Host.SetMouse(x * Screen.width / 1280f, Screen.height - y * Screen.height / 720f, button == 0, button == 1);
+		Point(x, y, false, 0);
+		Frames(8);
+		Point(x, y, true, button);
+	}
+
+	void Point(float x, float y, bool press, int button)
+	{
+		float sx = x * Screen.width / 1280f, sy = Screen.height - y * Screen.height / 720f;
+		Host.SetMouse(sx, sy, press && button == 0, press && button == 1);
+		if (!press) return;
 		Frame();
-		Host.SetMouse(x * Screen.width / 1280f, Screen.height - y * Screen.height / 720f, false, false);
+		Host.SetMouse(sx, sy, false, false);
 		Frame();
 	}
 
@@ -101,11 +111,21 @@ public class Player
 		Host.SetKey(key, false);
 	}
 
-	// Clicks where the centre of the grid cell shows through the game camera.
+	// Clicks where the centre of the grid cell shows through the game camera; the pointer follows
+	// the cell while the camera moves.
 	public void Cell(int x, int z)
 	{
+		Vector3 s = CellOnScreen(x, z);
+		Point(s.x, s.y, false, 0);
+		Frames(8);
+		s = CellOnScreen(x, z);
+		Point(s.x, s.y, true, 0);
+	}
+
+	static Vector3 CellOnScreen(int x, int z)
+	{
 		Vector3 s = GameController.TheCamera.camera.WorldToScreenPoint(GridScript.CurrentGrid[x, z].Center);
-		Click(s.x * 1280f / Screen.width, 720f - s.y * 720f / Screen.height, 0);
+		return new Vector3(s.x * 1280f / Screen.width, 720f - s.y * 720f / Screen.height, 0);
 	}
 
 	public void State()

@@ -34,24 +34,16 @@ public class AttackTests
 			.Run("frames 30", Attack).Until(GameScript.GamePhaseMode.PHASE_attack_select_target);
 	}
 
-	// The first click on the target selects it, the second opens the attack window; the mouse then
-	// leaves the rows while the window slides in.
+	// The first click on the target selects it, the second opens the attack window.
 	static TestGame Target(TestGame g, int x, int z)
 	{
 		return g.Run("frames 30", "cell " + x + " " + z, "frames 30", "cell " + x + " " + z).Until(GameScript.GamePhaseMode.PHASE_attack_window)
-			.Run("click 640 700", "frames 60");
+			.Run("frames 60");
 	}
 
-	// A click picks the row the mouse was over the frame before, unless the window still waits
-	// (0.1 s) after a pick: a click on another row right after a pick only moves the mouse there,
-	// and BACK or ATTACK clicked right after the last pick press only their button.
 	static TestGame Queue(TestGame g, params int[] rows)
 	{
-		foreach (int n in rows)
-		{
-			if (GameScript.AttackWindow.CurrentChoice != n) g.Run(Row(n));
-			g.Run("frames 10", Row(n));
-		}
+		foreach (int n in rows) g.Run(Row(n), "frames 10");
 		return g;
 	}
 

@@ -4,8 +4,7 @@ using Xunit;
 
 // Job 13: the items window, USE, GIVE and EQUIP, from Leandre's turn as the player reaches it.
 // Rows at y 210+60n (slot 0 gold, 1 bread, 2 the next item), action buttons at (802,460) and
-// (1082,460), BACK at (510,570); each is clicked inside its box. The window takes a click only on
-// the row the mouse already hovers, so a row is clicked twice: the first click brings the mouse.
+// (1082,460), BACK at (510,570); each is clicked inside its box.
 public class ItemTests
 {
 	const string Item = "click 160 220";
@@ -15,7 +14,7 @@ public class ItemTests
 
 	static string[] Row(int n)
 	{
-		return new string[] { "click 300 " + (240 + 60 * n), "frames 15", "click 300 " + (240 + 60 * n), "frames 60" };
+		return new string[] { "click 300 " + (240 + 60 * n), "frames 60" };
 	}
 
 	static GameScript.GameCharacterInstance Unit(int boardunit)
