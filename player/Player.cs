@@ -115,6 +115,11 @@ public class Player
 	// the cell while the camera moves.
 	public void Cell(int x, int z)
 	{
+		if (GridScript.CurrentGrid == null || x < 0 || z < 0 || x >= GridScript.CurrentGrid.GetLength(0) || z >= GridScript.CurrentGrid.GetLength(1))
+		{
+			output.WriteLine("? no cell (" + x + "," + z + ") on the battle grid");
+			return;
+		}
 		Vector3 s = CellOnScreen(x, z);
 		Point(s.x, s.y, false, 0);
 		Frames(8);

@@ -14,7 +14,7 @@ public static class Program
 			{
 				player.Command(line);
 			}
-			catch (FormatException)
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
 			{
 				Console.WriteLine("? " + line);
 			}
