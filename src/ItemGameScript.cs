@@ -103,14 +103,8 @@ public class ItemGameScript : MonoBehaviour
 	/// </summary>
 	public void Init( int x , int z , Vector3 offset )
 	{
-		XCase = x;
-		ZCase = z;
-		ArrivePos = Root.transform.position;
-		BaseRotation = Root.transform.rotation;
-		StartPos = ArrivePos + offset;
-		Root.transform.position = StartPos;
+		SetOnCell( x , z , offset );
 		Velocity = 0.0f;
-		Cpt = 0.0f;
 
 		if( offset.y > 0.0f )
 		{
@@ -128,6 +122,17 @@ public class ItemGameScript : MonoBehaviour
 	/// </summary>
 	public void InitFromGround( int x , int z , Vector3 offset )
 	{
+		SetOnCell( x , z , offset );
+		SmokeDelay = 0.0f;
+		Etat = State.FromGround;
+	}
+
+	/// <summary>
+	/// The cell centre, where GameScript has put the root, is where the item arrives; it starts at
+	/// centre + offset.
+	/// </summary>
+	void SetOnCell( int x , int z , Vector3 offset )
+	{
 		XCase = x;
 		ZCase = z;
 		ArrivePos = Root.transform.position;
@@ -135,8 +140,6 @@ public class ItemGameScript : MonoBehaviour
 		StartPos = ArrivePos + offset;
 		Root.transform.position = StartPos;
 		Cpt = 0.0f;
-		SmokeDelay = 0.0f;
-		Etat = State.FromGround;
 	}
 
 	/// <summary>
