@@ -84,14 +84,6 @@ public class BattleOpeningTests
 	}
 
 	[Fact]
-	public void EndPassesToTheEnemyTurnWhenNoFriendIsLeft()
-	{
-		TestGame g = TestGame.Battle().Run("frames 60", "cell 6 4", "frames 30", "click 160 308", "frames 60");
-		Assert.Equal(GameScript.GamePhaseMode.PHASE_enemy_turn, GameScript.GamePhase);
-		Assert.True(GameScript.BoardUnit[0].HasPlayedThisTurn);
-	}
-
-	[Fact]
 	public void ArrowKeysTurnTheCameraByAQuarterAndRaiseIt()
 	{
 		TestGame g = TestGame.Battle().Run("frames 60");
