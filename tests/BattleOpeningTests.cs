@@ -84,6 +84,18 @@ public class BattleOpeningTests
 	}
 
 	[Fact]
+	public void WithNoApLeftMoveAndAttackAreNotOffered()
+	{
+		TestGame g = TestGame.Battle();
+		GameScript.GameCharacters[Character(CharacterDataScript.CharacterID.C_Leandre)].AP = 0;
+		GameScript.BoardUnit[0].CanOriente = false;
+		g.Run("frames 60", "cell 6 4", "frames 30", "click 160 132", "frames 60", "click 160 176", "frames 60");
+		Assert.Equal(GameScript.GamePhaseMode.PHASE_command_window, GameScript.GamePhase);
+		g.Run("click 160 264", "frames 60");
+		Assert.Equal(GameScript.GamePhaseMode.PHASE_status, GameScript.GamePhase);
+	}
+
+	[Fact]
 	public void ArrowKeysTurnTheCameraByAQuarterAndRaiseIt()
 	{
 		TestGame g = TestGame.Battle().Run("frames 60");
