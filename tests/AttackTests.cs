@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Jobs 12 and 17: ATTACK from Leandre's command window, the target, the attack window, the attack
 // played with its damage and experience, the super attack, death and the soul. Attack window rows
@@ -20,11 +21,6 @@ public class AttackTests
 	static int Index(int boardunit)
 	{
 		return GameScript.BoardUnit[boardunit].GameCharacterInstanceIndex;
-	}
-
-	static GameScript.GameCharacterInstance Unit(int boardunit)
-	{
-		return GameScript.GameCharacters[Index(boardunit)];
 	}
 
 	// Leandre's command window, then ATTACK.
@@ -56,16 +52,6 @@ public class AttackTests
 		GridScript.UpdateGridOccupied();
 		GameScript.BoardUnit[unit].GameChara3D.transform.position = GridScript.CurrentGrid[x, z].Center;
 		GameScript.BoardUnit[unit].GameChara3D.transform.rotation = Quaternion.Euler(0, 90 * orientation, 0);
-	}
-
-	static bool MessageShown(AllTextScript.TXT t)
-	{
-		FieldInfo f = typeof(MessageScript).GetField("AllMessages", BindingFlags.NonPublic | BindingFlags.Static);
-		foreach (MessageScript.MessageData m in (MessageScript.MessageData[])f.GetValue(null))
-		{
-			if (m.delay > 0 && m.type == MessageScript.Type.TextMessage && m.Message == AllTextScript.Get(t)) return true;
-		}
-		return false;
 	}
 
 	// Plays the queued attacks to their end, then the left click that returns to the command window.

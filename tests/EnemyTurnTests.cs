@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Jobs 15 and 18 and the way back through 6: END, the enemy turn and its AI, enemy attacks on Leandre,
 // game over, the turn limit and Escape, each end freeing the battle, the ending, the title and a
@@ -11,12 +12,6 @@ public class EnemyTurnTests
 	static GameScript.GameCharacterInstance Leandre()
 	{
 		return GameScript.GameCharacters[GameScript.FindGameCharacters(CharacterDataScript.CharacterID.C_Leandre)];
-	}
-
-	static AudioClip Music()
-	{
-		foreach (AudioSource a in GameController.AudioSourceMusic) if (a.isPlaying) return a.clip;
-		return null;
 	}
 
 	// The frames from the nth start of one phase to the nth of another, as the player prints them.

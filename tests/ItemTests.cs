@@ -1,6 +1,7 @@
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Job 13: the items window, USE, GIVE and EQUIP, from Leandre's turn as the player reaches it.
 // Rows at y 210+60n (slot 0 gold, 1 bread, 2 the next item), action buttons at (802,460) and
@@ -15,11 +16,6 @@ public class ItemTests
 	static string[] Row(int n)
 	{
 		return new string[] { "click 300 " + (240 + 60 * n), "frames 60" };
-	}
-
-	static GameScript.GameCharacterInstance Unit(int boardunit)
-	{
-		return GameScript.GameCharacters[GameScript.BoardUnit[boardunit].GameCharacterInstanceIndex];
 	}
 
 	// Leandre's command window, opened on his cell (x, z).
@@ -50,16 +46,6 @@ public class ItemTests
 		string to = "cell " + x + " " + z;
 		return g.Run("frames 60", "click 160 130", "frames 60", to, "frames 30", to).Until(GameScript.GamePhaseMode.PHASE_player_direction)
 			.Run("frames 30", "cell " + fx + " " + fz).Until(GameScript.GamePhaseMode.PHASE_command_window);
-	}
-
-	static bool MessageShown(AllTextScript.TXT t)
-	{
-		FieldInfo f = typeof(MessageScript).GetField("AllMessages", BindingFlags.NonPublic | BindingFlags.Static);
-		foreach (MessageScript.MessageData m in (MessageScript.MessageData[])f.GetValue(null))
-		{
-			if (m.delay > 0 && m.type == MessageScript.Type.TextMessage && m.Message == AllTextScript.Get(t)) return true;
-		}
-		return false;
 	}
 
 	[Fact]

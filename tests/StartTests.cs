@@ -1,6 +1,7 @@
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -12,12 +13,6 @@ public class StartTests
 		BindingFlags f = BindingFlags.NonPublic | BindingFlags.Static;
 		string[] list = (string[])typeof(TutorialScript).GetField("ListText", f).GetValue(null);
 		return list[(int)typeof(TutorialScript).GetField("CurrentList", f).GetValue(null)];
-	}
-
-	static AudioClip Music()
-	{
-		foreach (AudioSource a in GameController.AudioSourceMusic) if (a.isPlaying) return a.clip;
-		return null;
 	}
 
 	[Fact]

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using UnityEngine;
 
 // Starts the game the way the player does and drives it with the player's own commands.
 public class TestGame
@@ -24,6 +26,29 @@ public class TestGame
 		for (int i = 0; i < max && GameScript.GamePhase != phase; i++) Player.Frames(1);
 		if (GameScript.GamePhase != phase) throw new Exception("never reached " + phase + ", at " + GameScript.GamePhase + "\n" + Log);
 		return this;
+	}
+
+	public static GameScript.GameCharacterInstance Unit(int boardunit)
+	{
+		return GameScript.GameCharacters[GameScript.BoardUnit[boardunit].GameCharacterInstanceIndex];
+	}
+
+	// The music clip playing, if any.
+	public static AudioClip Music()
+	{
+		foreach (AudioSource a in GameController.AudioSourceMusic) if (a.isPlaying) return a.clip;
+		return null;
+	}
+
+	// Whether the text is among the messages showing.
+	public static bool MessageShown(AllTextScript.TXT t)
+	{
+		FieldInfo f = typeof(MessageScript).GetField("AllMessages", BindingFlags.NonPublic | BindingFlags.Static);
+		foreach (MessageScript.MessageData m in (MessageScript.MessageData[])f.GetValue(null))
+		{
+			if (m.delay > 0 && m.type == MessageScript.Type.TextMessage && m.Message == AllTextScript.Get(t)) return true;
+		}
+		return false;
 	}
 
 	// Boot, the logo skipped, the language circle at x (278 English, 636 French, 1016 Japanese), the
