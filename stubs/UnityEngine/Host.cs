@@ -139,7 +139,7 @@ namespace UnityEngine
 
 		public static float deltaTime { get; private set; }
 		public static float timeSinceLevelLoad { get; private set; }
-		public static double dspClock;
+		internal static double dspClock;
 
 		public static float timeScale
 		{
