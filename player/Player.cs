@@ -200,6 +200,9 @@ public class Player
 		video.SetActive(false);
 
 		GameObject gc = Make("GameController", null);
+		// The music manager's channels: at a change of mood one fades out, one plays the transition
+		// and one waits with the new mood's first block.
+		gc.AddComponent<AudioSource>();
 		gc.AddComponent<AudioSource>();
 		gc.AddComponent<AudioSource>();
 		GameController g = gc.AddComponent<GameController>();

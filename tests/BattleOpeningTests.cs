@@ -1,6 +1,7 @@
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Jobs 8, 9, 10 and 19: the battle loads, its opening cutscene plays, then the conditions, the
 // player's turn, inspection, the command window and the camera.
@@ -59,6 +60,8 @@ public class BattleOpeningTests
 		g.Until(GameScript.GamePhaseMode.PHASE_player_unit_turn);
 		Assert.Equal(Character(CharacterDataScript.CharacterID.C_Leandre), GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].GameCharacterInstanceIndex);
 		Assert.Equal(6, GameScript.GameCharacters[Character(CharacterDataScript.CharacterID.C_Leandre)].AP);
+		g.Run("frames 120");
+		Assert.Same(GameController.GCO.P01block, Music());
 	}
 
 	[Fact]

@@ -70,8 +70,9 @@ public class EnemyTurnTests
 			Assert.True(Mathf.Abs(u.XCase - 6) + Mathf.Abs(u.ZCase - 4) < Mathf.Abs(startX[i] - 6) + Mathf.Abs(startZ[i] - 4), "unit " + i + " on " + u.XCase + "," + u.ZCase);
 		}
 		for (int i = 1; i <= 4; i++) Assert.True(GameScript.BoardUnit[i].HasPlayedThisTurn);
-		g.Until(GameScript.GamePhaseMode.PHASE_player_unit_turn);
+		g.Until(GameScript.GamePhaseMode.PHASE_player_unit_turn).Run("frames 120");
 		Assert.Equal(2, GameScript.CurrentTurn);
+		Assert.Same(GameController.GCO.P01block, Music());
 	}
 
 	[Fact]

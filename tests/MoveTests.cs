@@ -111,7 +111,7 @@ public class MoveTests
 		Assert.Equal(GameScript.GamePhaseMode.PHASE_player_direction, GameScript.GamePhase);
 		g.Run("cell 6 5").Until(GameScript.GamePhaseMode.PHASE_command_window).Run("frames 60");
 		Assert.Equal(0, GameScript.BoardUnit[0].Orientation);
-		Assert.Equal(0.0f, GameScript.BoardUnit[0].GameChara3D.transform.eulerAngles.y, 1);
+		Assert.Equal(0.0f, GameScript.BoardUnit[0].GameChara3D.transform.rotation.eulerAngles.y, 1);
 		Assert.False(GameScript.BoardUnit[0].CanMove);
 		Assert.Equal(6, Leandre().AP);
 	}

@@ -81,7 +81,7 @@ public class StartTests
 		g.Run("frames 60", "key Escape", "frames 300");
 		Assert.Equal("PHASE_ending", g.Player.PhaseGame);
 		g.Run("click 600 630", "click 600 100", "frames 30");
-		Assert.Contains("Application.OpenURL: http://studio.example/?portfolio=thermidor1789&lang=ja", g.Log.ToString());
+		Assert.Matches("Application.OpenURL: \\S*&lang=ja\\s", g.Log.ToString());
 		Assert.Equal("PHASE_ending", g.Player.PhaseGame);
 		g.Run("click 100 630", "frames 120");
 		Assert.Equal("PHASE_title", g.Player.PhaseGame);

@@ -31,7 +31,6 @@ namespace UnityEngine
 		public bool isReadyToPlay { get { return true; } }
 		// The movie's own sound track, if the host gave one.
 		public AudioClip audioClip;
-		public bool loop;
 
 		public void Play() { startTime = Time.timeSinceLevelLoad; }
 		public void Stop() { startTime = -1; }
@@ -163,7 +162,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public byte[] bytes = new byte[0];
-		public string text = string.Empty;
 	}
 
 	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
@@ -181,9 +179,6 @@ namespace UnityEngine
 		public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
 		{
 			info = new CharacterInfo();
-			info.index = ch;
-			info.size = size;
-			info.style = style;
 			info.width = size * 0.5f;
 			info.vert = new Rect(0, 0, size * 0.5f, -size);
 			info.uv = new Rect(0, 0, 1, 1);
@@ -194,12 +189,9 @@ namespace UnityEngine
 	// A glyph of a font.
 	public struct CharacterInfo
 	{
-		public int index;
 		public Rect uv;
 		public Rect vert;
 		public float width;
-		public int size;
-		public FontStyle style;
 		public bool flipped;
 	}
 
@@ -248,7 +240,6 @@ namespace UnityEngine
 		public static float fogStartDistance;
 		public static float fogEndDistance = 300;
 		public static Color ambientLight;
-		public static Material skybox;
 	}
 
 	public static class QualitySettings

@@ -300,7 +300,6 @@ namespace UnityEngine
 
 	public struct AnimatorTransitionInfo
 	{
-		public int nameHash;
 	}
 
 	// Triggers and Play choose the state; its clip runs on game time and sends its events.
@@ -326,8 +325,6 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { bools[name] = value; }
 		public void SetLookAtPosition(Vector3 p) { }
 		public void SetLookAtWeight(float w) { }
-
-		public string CurrentState { get { return state; } }
 
 		// A clone has its own triggers and parameters, as each instance has in Unity.
 		internal override object MemberwiseCloneInternal()
@@ -437,11 +434,6 @@ namespace UnityEngine
 			}
 			a.playing = null;
 			return a;
-		}
-
-		public bool isPlaying
-		{
-			get { return playing != null && playing.clip != null && (playing.clip.wrapMode == WrapMode.Loop || playing.time < playing.clip.length); }
 		}
 
 		public bool Play(string name)

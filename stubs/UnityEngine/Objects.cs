@@ -23,7 +23,6 @@ namespace UnityEngine
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return o != null; }
 		public override bool Equals(object o) { return o is Object && this == (Object)o; }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
@@ -229,19 +228,14 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return gameObjectValue; } }
 		public Transform transform { get { return gameObjectValue.transform; } }
-		public Camera camera { get { return gameObjectValue.camera; } }
-		public AudioSource audio { get { return gameObjectValue.audio; } }
 		public Renderer renderer { get { return gameObjectValue.renderer; } }
 		public Light light { get { return gameObjectValue.light; } }
-		public Animation animation { get { return gameObjectValue.animation; } }
 
 		public T GetComponent<T>() where T : Component { return gameObjectValue.GetComponent<T>(); }
 		public T[] GetComponents<T>() where T : Component { return gameObjectValue.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() where T : Component { return gameObjectValue.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return gameObjectValue.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return gameObjectValue.GetComponentsInChildren(type, includeInactive); }
-		public void SendMessage(string method, object value) { gameObjectValue.SendMessage(method, value); }
 
 		// Engine work done each frame after Update (animation, sound).
 		internal virtual void EngineUpdate(float dt) { }
@@ -313,14 +307,7 @@ namespace UnityEngine
 			set { localPosition = (object)parentValue == null ? value : parentValue.worldToLocalMatrix.MultiplyPoint3x4(value); }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Matrix4x4 localToWorldMatrix
 		{
