@@ -95,8 +95,7 @@ public class LevelPathManager
             combinedPath.levelPath.Write(writer);
             writer.Close();
             
-            // GetBuffer returns the stream's backing array without copying it.
-            outputData = stream.GetBuffer();
+            outputData = stream.ToArray();
             stream.Close();
         }
         catch (Exception e)
@@ -153,7 +152,7 @@ public class LevelPathManager
             combinedPath.levelPath.Write(writer);
             writer.Close();
 
-            outputData = stream.GetBuffer();
+            outputData = stream.ToArray();
             stream.Close();
         }
         catch (Exception e)
@@ -285,28 +284,22 @@ public class LevelPathManager
         if (doReturn == false)
             return ret;
         Vector3 normal = pathData.pathPlane.localToWorldRotation * cachedUpVector;
-        // The target passed here is the clamped point in plane space, not moved back to world
-        // space.
-        MathFcns.GetRotationTowardPoint(pathData.pathPlane.planeCenter, newPathPointPosOnAxis, normal, out outRotationToIntersection);
 
         pointToCastOnAxis = pathData.pathPlane.localToWorldRotation * newPathPointPosOnAxis;
         pathPos = pointToCastOnAxis + pathData.pathPlane.planeCenter;
+        MathFcns.GetRotationTowardPoint(pathData.pathPlane.planeCenter, pathPos, normal, out outRotationToIntersection);
         return ret;
     }
 
     //Returns true if the position was outside the bounds of the plane
     //outRotationToIntersection will rotate in the direction between where the firing position was and
     //the new normalized position.
-    public static bool ClampPositionToPathCircle(MovementPathData pathData, Vector3 pathPos, ref Quaternion outRotationToIntersection, float percPath)
+    public static bool ClampPositionToPathCircle(MovementPathData pathData, ref Vector3 pathPos, ref Quaternion outRotationToIntersection, float percPath)
     {
         bool ret = false;
         Vector3 pointToCastOnAxis = pathPos - pathData.pathPlane.planeCenter;
         Vector3 newPathPointPosOnAxis = pathData.pathPlane.worldToLocalRotation * pointToCastOnAxis;
-        // The rotation is worked out before clamping, from the plane-space point plus the plane
-        // centre.
-        Vector3 testPoint = newPathPointPosOnAxis + pathData.pathPlane.planeCenter;
         Vector3 normal = pathData.pathPlane.localToWorldRotation * cachedUpVector;
-        MathFcns.GetRotationTowardPoint(pathData.pathPlane.planeCenter, testPoint, normal, out outRotationToIntersection);
 
         float perc = percPath * pathData.pathPlane.radiusX;
 
@@ -344,11 +337,12 @@ public class LevelPathManager
             pointToCastOnAxis = pathData.pathPlane.localToWorldRotation * newPathPointPosOnAxis;
             pathPos = pointToCastOnAxis + pathData.pathPlane.planeCenter;
         }
+        MathFcns.GetRotationTowardPoint(pathData.pathPlane.planeCenter, pathPos, normal, out outRotationToIntersection);
 
         return ret;
     }
 
-    public void MapWorld2Rel(MovementPathData pathData, Vector3 pathPos, Vector4 relXY)
+    public void MapWorld2Rel(MovementPathData pathData, Vector3 pathPos, ref Vector4 relXY)
     {
         Vector3 pointToCastOnAxis = pathPos - pathData.pathPlane.planeCenter;
         Vector3 newPathPointPosOnAxis = pathData.pathPlane.worldToLocalRotation * pointToCastOnAxis;

@@ -115,6 +115,11 @@ public class UnusedPartsTests
 		Vector3 wide = new Vector3(1.8f, 0, 6);
 		Assert.True(LevelPathManager.ClampPositionToPathSquare(here, ref wide, ref turn, 0.5f, 0.5f));
 		Near(new Vector3(1.8f, 0, 4), wide);
+		Near(Vector3.forward, turn * Vector3.forward);
+		Vector3 high = new Vector3(1.8f, 2, 6);
+		Assert.True(LevelPathManager.ClampPositionToPathCircle(here, ref high, ref turn, 0.5f));
+		Near(new Vector3(1.8f, 1, 4), high);
+		Near(new Vector3(0, 1, 1).normalized, turn * Vector3.forward);
 
 		Vector3 outside = new Vector3(1.8f, 2, 0);
 		Vector4 rel = Vector4.zero;
