@@ -9,7 +9,7 @@ public class MoveTests
 {
 	static GameScript.GameCharacterInstance Leandre()
 	{
-		return GameScript.GameCharacters[GameScript.BoardUnit[0].GameCharacterInstanceIndex];
+		return TestGame.Unit(0);
 	}
 
 	static int Carried(ItemDataScript.ItemID id)

@@ -11,9 +11,14 @@ public class UnusedPartsTests
 		Assert.True((expected - actual).magnitude < 1e-3f, "expected " + expected.x + "," + expected.y + "," + expected.z + " got " + actual.x + "," + actual.y + "," + actual.z);
 	}
 
-	static void Frames(int n)
+	// n frames; a part with no caller gets its update after each, as its caller would run it.
+	static void Frames(int n, Action<float> update = null)
 	{
-		for (int i = 0; i < n; i++) Host.Step();
+		for (int i = 0; i < n; i++)
+		{
+			Host.Step();
+			if (update != null) update(Time.deltaTime);
+		}
 	}
 
 	static void Key(KeyCode key)
@@ -162,24 +167,15 @@ public class UnusedPartsTests
 		Host.Register("extra.ogv", movie);
 
 		MoviePlayer2Script.Init("extra.ogv");
-		Host.Step();
-		MoviePlayer2Script.Update(Time.deltaTime);
+		Frames(1, MoviePlayer2Script.Update);
 		Assert.True(GameController.GCO.VideoPlane.activeSelf);
 		Texture shown = GameController.GCO.VideoPlane.renderer.material.mainTexture;
 		Assert.IsType<RenderTexture>(shown);
 		Assert.Equal(640, shown.width);
 		Assert.NotNull(Playing(track));
-		for (int i = 0; i < 100; i++)
-		{
-			Host.Step();
-			MoviePlayer2Script.Update(Time.deltaTime);
-		}
+		Frames(100, MoviePlayer2Script.Update);
 		Assert.False(GameController.WantExit);
-		for (int i = 0; i < 30; i++)
-		{
-			Host.Step();
-			MoviePlayer2Script.Update(Time.deltaTime);
-		}
+		Frames(30, MoviePlayer2Script.Update);
 		Assert.True(GameController.WantExit);
 		Assert.Equal(2f, GameController.SpeedFade);
 		MoviePlayer2Script.Free();
@@ -199,22 +195,13 @@ public class UnusedPartsTests
 
 		// 600 images a second: ten a frame, so the 2618th is passed after 262 frames.
 		ImagePlayerScript.Init("seq", 600f);
-		Host.Step();
-		ImagePlayerScript.Update(Time.deltaTime);
+		Frames(1, ImagePlayerScript.Update);
 		Assert.Same(image10, GameController.GCO.VideoPlane.renderer.material.mainTexture);
 		AudioSource channel = Playing(sound);
 		Assert.NotNull(channel);
-		for (int i = 0; i < 250; i++)
-		{
-			Host.Step();
-			ImagePlayerScript.Update(Time.deltaTime);
-		}
+		Frames(250, ImagePlayerScript.Update);
 		Assert.False(GameController.WantExit);
-		for (int i = 0; i < 20; i++)
-		{
-			Host.Step();
-			ImagePlayerScript.Update(Time.deltaTime);
-		}
+		Frames(20, ImagePlayerScript.Update);
 		Assert.True(GameController.WantExit);
 		Assert.Null(channel.clip);
 		Assert.False(channel.isPlaying);
