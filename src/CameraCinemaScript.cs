@@ -94,14 +94,12 @@ public static class CameraCinemaScript {
     /// Single-unit shot, where the camera is anchored to and looks at the same board unit.
     /// </summary>
     public static void Start(int cbi, CineMode mode, float fov, bool active_vignetting=true, bool disable_flare_layer=false) {
-        CameraCinemaLinked = CameraCinemaLookAt = GameScript.BoardUnit[cbi].GameChara3D.transform;
-        Start(CameraCinemaLinked, CameraCinemaLookAt, mode, fov, active_vignetting, disable_flare_layer);
+        Transform unit = GameScript.BoardUnit[cbi].GameChara3D.transform;
+        Start(unit, unit, mode, fov, active_vignetting, disable_flare_layer);
     }
 
     public static void Start(int cbi1, int cbi2, CineMode mode, float fov, bool active_vignetting=true, bool disable_flare_layer=false) {
-        CameraCinemaLinked = GameScript.BoardUnit[cbi1].GameChara3D.transform;
-        CameraCinemaLookAt = GameScript.BoardUnit[cbi2].GameChara3D.transform;
-        Start(CameraCinemaLinked, CameraCinemaLookAt, mode, fov, active_vignetting, disable_flare_layer);
+        Start(GameScript.BoardUnit[cbi1].GameChara3D.transform, GameScript.BoardUnit[cbi2].GameChara3D.transform, mode, fov, active_vignetting, disable_flare_layer);
     }
 
     /// <summary>
