@@ -771,11 +771,11 @@ public static class ES
 				break;
 				
 			case OpCode.CMD_WaitTime:
-				// WaitTime uses the sign of its stored time as a state flag: a non-negative value
+				// WaitTime uses the sign of its stored time as a state flag: a positive value
 				// means not started, so task 0 is armed and the value negated; a negative value
 				// means waiting. When task 0 ends the sign is flipped back, so the step can run
 				// again with its original time.
-				if(CurrentProgram[PcCounter].fvalue >= 0)
+				if(CurrentProgram[PcCounter].fvalue > 0)
 				{
 					BuildTaskWaitTime(CurrentProgram[PcCounter].fvalue);
 					CurrentProgram[PcCounter].fvalue = -CurrentProgram[PcCounter].fvalue;
