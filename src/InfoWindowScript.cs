@@ -235,7 +235,7 @@ public class InfoWindowScript {
 			if(Pos.x<=-500f)
 			{
 				CharacterIndex = NextCharacterIndex;
-				if(CharacterIndex==-1)
+				if(CharacterIndex<0)
 					Phase = 0;
 				else
 				{
@@ -250,7 +250,7 @@ public class InfoWindowScript {
 			if(Pos.x>=1780f)
 			{
 				CharacterIndex = NextCharacterIndex;
-				if(CharacterIndex==-1)
+				if(CharacterIndex<0)
 					Phase = 0;
 				else
 				{
