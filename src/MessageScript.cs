@@ -217,7 +217,7 @@ public static class MessageScript {
 		s.Insert2DFont32 (0,pos+new Vector3(0.0f,40.0f,0.0f), new Vector3(0.7f,0.7f,1.0f), AllMessages[i].ColorText1,AllMessages[i].ColorText2, AllMessages[i].Message, FontStyle.Normal,true );
 
 		//arrow
-		s.SetRenderingParametersIndex(0); //text ox
+		s.SetRenderingParametersIndex(8); //text ox
 		s.Insert2DSprite32(pos+new Vector3(0.0f,-16.0f,0.0f), new Vector3(0.6f,0.5f,1.0f), 90 );
 	}
 
