@@ -99,6 +99,7 @@ public static class MoviePlayer2Script
 		QualitySettings.vSyncCount = vsyncprevious ;
 		GameController.GCO.VideoPlane.renderer.material.mainTexture = null ;
 		GameController.GCO.VideoPlane.SetActive(false) ;
+		GameObject.DestroyImmediate(MTexture) ;
 		MTexture = null ;
 		GameObject.DestroyImmediate(VideoTexture) ;
 		VideoTexture = null ;
