@@ -22,7 +22,8 @@ public static class PHASE_status
 		{
 			GameController.SetCameraCutScene(false, false);
 			DialogScript.ActiveCameraDialog(false);
-			TheRoom.SetActive(true);
+			if (TheRoom != null)
+				TheRoom.SetActive(true);
 			TheRoom = null;
 			TheJoyScript.JoyRebond |= 32u;
 			PHASE_command_window.Start();
@@ -30,7 +31,8 @@ public static class PHASE_status
 			GameController.SpeedFade = -2.0f;
 			GameObject.DestroyImmediate(StatusScene);
 			StatusScene = null;
-			Chara3D.SetActive(false);
+			if (Chara3D != null)
+				Chara3D.SetActive(false);
 			Chara3D = null;
 		}
 	}
