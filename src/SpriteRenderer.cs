@@ -3009,6 +3009,7 @@ public class SpriteRenderer : MonoBehaviour {
 		
 		int meshIdx = drawData[spriteIndex].meshIndex + drawData[spriteIndex].sprInfo.textureIndex;
         int v = GetVertexIndex(meshIdx);
+        if (v < 0) return v;					// Don't bother if there's no room left for the vertex
 
         boxCorners[0].x = -drawData[spriteIndex].sprInfo.referencePixel.x * scale.x; boxCorners[0].y = drawData[spriteIndex].sprInfo.referencePixel.y * scale.y; boxCorners[0].z = 0;
         boxCorners[1] = boxCorners[0]; boxCorners[1].y -= drawData[spriteIndex].sprInfo.height * scale.y;
