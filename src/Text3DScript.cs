@@ -173,7 +173,6 @@ public static class Text3DScript {
         // travelling keeps phase 0.
         bool ret = true;
         delay += dt;
-	delay2 += dt;
 
         TimeTransition += dt;
 

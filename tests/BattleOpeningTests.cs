@@ -57,6 +57,15 @@ public class BattleOpeningTests
 		Assert.Equal("Leandre tombe pendant la bataille.", typeof(ShowConditionsScript).GetField("DefeatCondition", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
 		g.Run("frames 150", "click 640 400").Until(GameScript.GamePhaseMode.PHASE_player_turn);
 		Assert.Contains("PHASE_pre_turn", g.Log.ToString());
+		// The turn banner holds for the two seconds that PHASE_player_turn gives it.
+		FieldInfo banner = typeof(Text3DScript).GetField("Phase", BindingFlags.NonPublic | BindingFlags.Static);
+		float held = 0;
+		for (int i = 0; i < 3000 && GameScript.GamePhase == GameScript.GamePhaseMode.PHASE_player_turn; i++)
+		{
+			g.Player.Frames(1);
+			if ((byte)banner.GetValue(null) == 1) held += Time.deltaTime;
+		}
+		Assert.InRange(held, 1.9f, 2.1f);
 		g.Until(GameScript.GamePhaseMode.PHASE_player_unit_turn);
 		Assert.Equal(Character(CharacterDataScript.CharacterID.C_Leandre), GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].GameCharacterInstanceIndex);
 		Assert.Equal(6, GameScript.GameCharacters[Character(CharacterDataScript.CharacterID.C_Leandre)].AP);
