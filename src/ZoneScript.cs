@@ -427,6 +427,7 @@ public static class ZoneScript
 
 
 		Mesh m=TotalCombineMesh(marray,offsetmesh,nbmesh,topview);
+		if (m==null) return;
 
 		// le premier Calcul
 		NbCaseXX=NbCaseX;
@@ -447,7 +448,7 @@ public static class ZoneScript
 
 
 		// Reads the red vertex colour as the per-vertex type; the merged mesh is given vertices,
-		// uv and triangles only.
+		// uv and triangles only, so its vertices take type 1 as in the single-mesh form.
 		Color[] mycolor=m.colors;
 		int VertexCount=m.vertexCount;
 		Vector3[] verte=m.vertices;
@@ -461,7 +462,7 @@ public static class ZoneScript
 			Vertex[i].x=verte[i].x;
 			Vertex[i].y=verte[i].y;
 			Vertex[i].z=verte[i].z;
-			float cc=mycolor[i].r;
+			float cc=(i<mycolor.Length)?mycolor[i].r:1;
 
 			Vertex[i].w=cc;
 		}
