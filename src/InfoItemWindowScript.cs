@@ -311,7 +311,7 @@ public class InfoItemWindowScript {
 			if(Pos.x<=-500f)
 			{
 				ItemIndex = NextItemIndex;
-				if(ItemIndex==-1)
+				if(ItemIndex<0)
 					Phase = 0;
 				else
 				{
@@ -326,7 +326,7 @@ public class InfoItemWindowScript {
 			if(Pos.x>=1780)
 			{
 				ItemIndex = NextItemIndex;
-				if(ItemIndex==-1)
+				if(ItemIndex<0)
 					Phase = 0;
 				else
 				{
