@@ -271,12 +271,12 @@ public class AttackWindowScript
 				DelayCpt = 0.1f;
 			}
 			else
-			if (CurrentChoice >= 0 && (TheJoyScript.JoyButton & 16u) != 0 && DelayCpt <= 0)
+			if (CurrentChoice >= 0 && (TheJoyScript.JoyButton & TheJoyScript.JOY_A) != 0 && DelayCpt <= 0)
 			{
 				DelayCpt = 0.1f;
 				// Marks the button as consumed so a held press does not queue the same attack
 				// again.
-				TheJoyScript.JoyRebond |= 16u;
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 				if (AttackBuilderScript.TotalAttackSelected < 5)
 				{
 					GameController.PlayExtra2D(GameController.GCO.Sound_ValidationShort, 1, 1, 0);
@@ -298,7 +298,7 @@ public class AttackWindowScript
 				
 			
 			bool back = false;
-			if ((TheJoyScript.JoyButton & 32u) != 0)
+			if ((TheJoyScript.JoyButton & TheJoyScript.JOY_B) != 0)
 				back = true;
 			// The buttons are created only when the window opens, and this state is reached only
 			// after opening.
@@ -306,7 +306,7 @@ public class AttackWindowScript
 				back = true;
 			
 			bool att = false;
-			if ((TheJoyScript.JoyButton & 256u) != 0)
+			if ((TheJoyScript.JoyButton & TheJoyScript.JOY_START) != 0)
 				att = true;
 			if (ButtonAttack.GetCliked())
 				att = true;
@@ -314,8 +314,8 @@ public class AttackWindowScript
 	
 			if (back)
 			{
-				TheJoyScript.JoyRebond |= 32u;
-				TheJoyScript.JoyRebond |= 16u;
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_B;
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 				
 				GameController.PlayExtra2D(GameController.GCO.Sound_Back, 0.5f, 1, 0);
 				
@@ -338,8 +338,8 @@ public class AttackWindowScript
 			else
 			if (att)
 			{
-				TheJoyScript.JoyRebond |= 16u;
-				TheJoyScript.JoyRebond |= 256u;
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_START;
 
 				
 				if (AttackBuilderScript.TotalAttackSelected == 0)

@@ -151,8 +151,8 @@ public class ChestItemWindowScript
 		{
 			GameController.PlayExtra2D(GameController.GCO.Sound_Fouit, 0.5f, 0.7f, 0.25f);
 			
-			// Sets the confirm button bit, the 16 bit that the attack window reads as confirm.
-			TheJoyScript.JoyButton |= 16u;
+			// Sets JOY_A, which the attack window reads as confirm.
+			TheJoyScript.JoyButton |= TheJoyScript.JOY_A;
 			GameController.SetCameraVignetting(true,3,3);
 			GameController.SetCameraVignettingBlur(20000);
 			if (ButtonClose == null)

@@ -125,9 +125,9 @@ public class CommandWindowScript {
 			s.Insert2DFont32(0, Pos+Offset-new Vector3(0f, 8f, 0f), new Vector3(0.6f, 0.8f, 1f), new Color32(255,255,255,alpha), CommandList[a], FontStyle.Bold, true);
 		}
 		
-		// Bit 16 of JoyButton confirms. Dest.x >= 0 stops a second confirmation while the panel is
+		// JOY_A confirms. Dest.x >= 0 stops a second confirmation while the panel is
 		// leaving.
-		if(Choix<0 && (TheJoyScript.JoyButton&16u)!=0 && CurrentCommand>=0 && Dest.x >= 0f)
+		if(Choix<0 && (TheJoyScript.JoyButton&TheJoyScript.JOY_A)!=0 && CurrentCommand>=0 && Dest.x >= 0f)
 		{
 			Choix = CurrentCommand;
 			SetDestX(-400f);

@@ -682,13 +682,13 @@ public static class ES
 		
 		bool setpc = true;
 		
-		// Bit 32 of the joystick state is the skip button. It only counts once a dialog has
+		// JOY_B is the skip button. It only counts once a dialog has
 		// started or CanSkipMode allowed it, and setting the same bit in JoyRebond keeps the press
 		// from being handled again.
-		if(CanSMode && !SkipMode && (TheJoyScript.JoyButton & 32u)!=0)
+		if(CanSMode && !SkipMode && (TheJoyScript.JoyButton & TheJoyScript.JOY_B)!=0)
 		{
 			StartSkipMode();
-			TheJoyScript.JoyRebond |= 32u;
+			TheJoyScript.JoyRebond |= TheJoyScript.JOY_B;
 		}
 		
 		
@@ -905,7 +905,7 @@ public static class ES
 				CanSMode =true;
 				// Marks the skip button as already handled, so a press held while the dialog opens
 				// does not skip it right away.
-				TheJoyScript.JoyRebond |= 32u;
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_B;
 				break;
 		
 			case OpCode.CMD_StopDialog:

@@ -1373,25 +1373,25 @@ public static class GameScript
 			// of its target, which limits queued turns.
 			if( Mathf.Abs( CameraIntroRotation - CameraIntroRotationDest ) < 20.0f )
 			{
-				if( ( TheJoyScript.JoyButton & 4u ) != 0 )
+				if( ( TheJoyScript.JoyButton & TheJoyScript.JOY_LEFT ) != 0 )
 				{
 					we_have_pressed = true;
 					CameraIntroRotationDest += 90.0f;
-					TheJoyScript.JoyRebond |= 4u;
+					TheJoyScript.JoyRebond |= TheJoyScript.JOY_LEFT;
 				}
 				
-				if( ( TheJoyScript.JoyButton & 8u ) != 0 )
+				if( ( TheJoyScript.JoyButton & TheJoyScript.JOY_RIGHT ) != 0 )
 				{
 					we_have_pressed = true;
 					CameraIntroRotationDest -= 90.0f;
-					TheJoyScript.JoyRebond |= 8u;
+					TheJoyScript.JoyRebond |= TheJoyScript.JOY_RIGHT;
 				}
 			}
 			
-			if( ( TheJoyScript.JoyButton & 1u ) != 0 )
+			if( ( TheJoyScript.JoyButton & TheJoyScript.JOY_UP ) != 0 )
 			{
 				we_have_pressed = true;
-				TheJoyScript.JoyRebond |= 1u;
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_UP;
 				
 				// Zoom out raises the camera by 1 and pulls it back 0.25 per press, with height
 				// kept below 10. Zoom in goes no lower than the starting offset.
@@ -1402,10 +1402,10 @@ public static class GameScript
 				} 
 			}
 			
-			if( ( TheJoyScript.JoyButton & 2u ) != 0 )
+			if( ( TheJoyScript.JoyButton & TheJoyScript.JOY_DOWN ) != 0 )
 			{
 				we_have_pressed = true;
-				TheJoyScript.JoyRebond |= 2u;
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_DOWN;
 				
 				if( CameraIntroOffsetDest.y - 1.0f > CameraIntroOffsetRom.y )
 				{

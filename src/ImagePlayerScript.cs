@@ -76,9 +76,9 @@ public static class ImagePlayerScript
 			GameController.SpeedFade = -2.0f ;
 
 			AudioChannel = GameController.PlayExtra2D(SoundClip, 1.0f, 1.0f, 0.0f) ;
-			// Bit 16 is the skip button; the repeat mask and any button already held are cleared
+			// JOY_A is the skip button; the repeat mask and any button already held are cleared
 			// so a press from the previous screen does not skip at once.
-			TheJoyScript.JoyRebond |= 16u ;
+			TheJoyScript.JoyRebond |= TheJoyScript.JOY_A ;
 			TheJoyScript.JoyButton = 0 ;
 			Frame = 0.0f ;
 			Index = 0 ;
@@ -88,7 +88,7 @@ public static class ImagePlayerScript
 		}
 		if(Etat == 1){
 			bool stop = false ;
-			if((TheJoyScript.JoyButton & 16u) != 0){
+			if((TheJoyScript.JoyButton & TheJoyScript.JOY_A) != 0){
 				stop = true ;
 			}
 			

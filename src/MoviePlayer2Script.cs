@@ -62,7 +62,7 @@ public static class MoviePlayer2Script
 
 			GameController.PlayExtra2D(MTexture.audioClip, 1.0f, 1.0f, 0.0f) ;
 
-			TheJoyScript.JoyRebond |= 16u ;
+			TheJoyScript.JoyRebond |= TheJoyScript.JOY_A ;
 			TheJoyScript.JoyButton = 0 ;
 			// Created once playback starts, because the movie size is known only then; Free
 			// destroys it.
@@ -83,7 +83,7 @@ public static class MoviePlayer2Script
 			}
 
 			// Skipping only stops the movie; the isPlaying check below then starts the exit fade.
-			if((TheJoyScript.JoyButton & 16u) != 0){
+			if((TheJoyScript.JoyButton & TheJoyScript.JOY_A) != 0){
 				MTexture.Stop() ;
 			}
 			if(MTexture.isPlaying == false && GameController.WantExit == false){

@@ -116,13 +116,13 @@ public static class MoviePlayerScript
 			MTexture.Play() ;
 
 			AudioChannel = GameController.PlayExtra2D(SoundClip, 1.0f, 1.0f, 0.0f) ;
-			TheJoyScript.JoyRebond |= 16u ;
+			TheJoyScript.JoyRebond |= TheJoyScript.JOY_A ;
 			TheJoyScript.JoyButton = 0 ;
 		}
 		if(Etat == 1){
 			// The audio channel is cleared as soon as the skip is seen, so the end-of-movie branch
 			// does not stop it a second time.
-			if((TheJoyScript.JoyButton & 16u) != 0){
+			if((TheJoyScript.JoyButton & TheJoyScript.JOY_A) != 0){
 				MTexture.Stop() ;
 				if(AudioChannel >= 0){
 					GameController.PoolAudioSource[AudioChannel].audio.Stop() ;

@@ -69,11 +69,11 @@ public static class PHASE_attack_select_target
 	{
 		GameScript.MoveCameraGame(dt,true,2.0f,1.0f);
 		GridScript.DrawGrid(dt);
-		// Bit 16 is the select button; setting it in JoyRebond consumes the press so it does not
+		// JOY_A is the select button; setting it in JoyRebond consumes the press so it does not
 		// fire again next frame.
-		if ( (TheJoyScript.JoyButton&16u) != 0 )
+		if ( (TheJoyScript.JoyButton&TheJoyScript.JOY_A) != 0 )
 		{
-			TheJoyScript.JoyRebond |= 16u;
+			TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 			GridScript.RayCastGridSelection();
 			// Confirm only when the cursor is still on the hovered target's own square; a click
 			// elsewhere does nothing.
@@ -87,9 +87,9 @@ public static class PHASE_attack_select_target
 				return;
 			}
 		}
-		// Bit 32 is the back button: restore the facing saved when the phase started and return to
+		// JOY_B is the back button: restore the facing saved when the phase started and return to
 		// the command menu.
-		if ( (TheJoyScript.JoyButton&32u) != 0 )
+		if ( (TheJoyScript.JoyButton&TheJoyScript.JOY_B) != 0 )
 		{
 			GameScript.DisableAllSilhouette();
 			GameScript.InfoWindow[1].SetActiveCharacterIndex(-1,1,430);
@@ -98,7 +98,7 @@ public static class PHASE_attack_select_target
 			CharacterGameScript	chscr
 				= GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].GameChara3D.GetComponent<CharacterGameScript>();
 			chscr.GoOriente();
-			TheJoyScript.JoyRebond |= 32u;
+			TheJoyScript.JoyRebond |= TheJoyScript.JOY_B;
 			PHASE_command_window.Start();
 			GameController.PlayExtra2D(GameController.GCO.Sound_Back,0.5f,1.0f,0.0f);
 			AttackBuilderScript.ResetAttackIndicators();

@@ -47,9 +47,9 @@ public static class PHASE_command_move
 		
 		GameScript.MoveCameraGame(dt,true,2.0f,1.0f);
 		bool	draw = false;
-		if ( (TheJoyScript.JoyButton&16u) != 0 )
+		if ( (TheJoyScript.JoyButton&TheJoyScript.JOY_A) != 0 )
 		{
-			TheJoyScript.JoyRebond |= 16u;
+			TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 			dep = GridScript.RayCastGridSelectionMove();
 			// 1 means the click hit a reachable square, which is added as the next waypoint.
 			if ( dep == 1 )
@@ -77,9 +77,9 @@ public static class PHASE_command_move
 				}
 			}
 		}
-		if ( (TheJoyScript.JoyButton&32u) != 0 )
+		if ( (TheJoyScript.JoyButton&TheJoyScript.JOY_B) != 0 )
 		{
-			TheJoyScript.JoyRebond |= 32u;
+			TheJoyScript.JoyRebond |= TheJoyScript.JOY_B;
 			// Back removes the last waypoint; when none is left it leaves the phase and resets the
 			// awareness check.
 			if ( GridScript.UndoWayPoint() == false )

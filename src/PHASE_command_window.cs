@@ -59,9 +59,9 @@ public static class PHASE_command_window
 		if ( GameScript.InfoWindow[0].IsThisCharacterIndexActive(GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].GameCharacterInstanceIndex)==false)
 			GameScript.InfoWindow[0].SetActiveCharacterIndex(GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].GameCharacterInstanceIndex,0,430);
 		GridScript.DrawGrid(dt);
-		if ( (TheJoyScript.JoyButton&32u) != 0 )
+		if ( (TheJoyScript.JoyButton&TheJoyScript.JOY_B) != 0 )
 		{
-			TheJoyScript.JoyRebond |= 32u;
+			TheJoyScript.JoyRebond |= TheJoyScript.JOY_B;
 			GameController.PlayExtra2D(GameController.GCO.Sound_Back,0.5f,1.0f,0.0f);
 			PHASE_player_unit_turn.Start();
 			GameScript.CommandWindow.SetDestX(-400);

@@ -15,7 +15,7 @@ public static class PHASE_dice_board
 		// attackername.
 		attackername = CharacterDataScript.GetName(GameScript.GameCharacters[GameScript.BoardUnit[indexboardunit_to].GameCharacterInstanceIndex].ID)+AllTextScript.Get(AllTextScript.TXT.DICE1)+value_to_beat+AllTextScript.Get(AllTextScript.TXT.DICE2);
 		DiceBoardScript.Init(value_to_beat,indexboardunit_from,indexboardunit_to,attackername);
-		TheJoyScript.JoyRebond |= 16u;
+		TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 		
 		GameScript.InfoWindow[0].SetActiveCharacterIndex(GameScript.BoardUnit[indexboardunit_from].GameCharacterInstanceIndex,0,430);
 		GameScript.InfoWindow[1].SetActiveCharacterIndex(GameScript.BoardUnit[indexboardunit_to].GameCharacterInstanceIndex,1,430);

@@ -35,7 +35,7 @@ public static class PHASE_enemy_direction
 			chscr.GoOrienteEnemy();
 		}
 
-		TheJoyScript.JoyRebond |= 16u;
+		TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 	}
 	public static void Update(float dt)
 	{

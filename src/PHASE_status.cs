@@ -25,7 +25,7 @@ public static class PHASE_status
 			if (TheRoom != null)
 				TheRoom.SetActive(true);
 			TheRoom = null;
-			TheJoyScript.JoyRebond |= 32u;
+			TheJoyScript.JoyRebond |= TheJoyScript.JOY_B;
 			PHASE_command_window.Start();
 			GameController.ColorFade.a = 1.0f;
 			GameController.SpeedFade = -2.0f;
@@ -160,9 +160,9 @@ public static class PHASE_status
 			GridScript.DrawGrid(dt);
 			// The first click only highlights a unit; a click on the unit already highlighted
 			// opens its status.
-			if ((TheJoyScript.JoyButton & 16u) != 0)
+			if ((TheJoyScript.JoyButton & TheJoyScript.JOY_A) != 0)
 			{
-				TheJoyScript.JoyRebond |= 16u;
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 				GridScript.RayCastGridSelection();
 				if (indexboardselected >= 0 && GridScript.CursorX == GameScript.BoardUnit[indexboardselected].XCase
 					&& GridScript.CursorZ == GameScript.BoardUnit[indexboardselected].ZCase)
@@ -189,13 +189,13 @@ public static class PHASE_status
 					return;
 				}
 			}
-			if ((TheJoyScript.JoyButton & 32u) != 0)
+			if ((TheJoyScript.JoyButton & TheJoyScript.JOY_B) != 0)
 			{
 				GameScript.DisableAllSilhouette();
 				GameScript.InfoWindow[1].SetActiveCharacterIndex(-1, 1, 430);
 				GameScript.InfoWindow[0].SetActiveCharacterIndex(-1, 0, 430);
 				ResetIndicators();
-				TheJoyScript.JoyRebond |= 32u;
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_B;
 				PHASE_command_window.Start();
 				GameController.PlayExtra2D(GameController.GCO.Sound_Back, 0.5f, 1.0f, 0.0f);
 				return;
@@ -250,7 +250,7 @@ public static class PHASE_status
 			}
 			if (StatusScene != null && Chara3D != null)
 			{
-				if ((TheJoyScript.JoyButton & 32u) != 0)
+				if ((TheJoyScript.JoyButton & TheJoyScript.JOY_B) != 0)
 				{
 					GameController.PlayExtra2D(GameController.GCO.Sound_Back, 0.5f, 1.0f, 0.0f);
 					GameController.SpeedFade = 2.0f;
@@ -274,7 +274,7 @@ public static class PHASE_status
 				DialogScript.ActiveCameraDialog(false);
 				TheRoom.SetActive(true);
 				TheRoom = null;
-				TheJoyScript.JoyRebond |= 32u;
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_B;
 				PHASE_command_window.Start();
 				GameController.ColorFade.a = 1.0f;
 				GameController.SpeedFade = -2.0f;

@@ -92,8 +92,8 @@ public static class ShowConditionsScript {
 
 		if(ThePhase==1)
 		{
-			// Bit 16 of the button mask moves on to slide-out.
-			if((TheJoyScript.JoyButton & 16)!=0)
+			// JOY_A moves on to slide-out.
+			if((TheJoyScript.JoyButton & TheJoyScript.JOY_A)!=0)
 			{
 				ThePhase = 2;
 				HelpBarScript.Reset();

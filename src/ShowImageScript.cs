@@ -98,8 +98,8 @@ public static class ShowImageScript
 		sprite2.InsertSCR(new Vector3(0.0f,0.0f,1.0f), 1.0f, 1.0f, 0) ;
 		if(TheMode == 0){ // -+- SCENE1 -+-
 			Delay += dt ;
-			if((TheJoyScript.JoyButton & 16u) != 0 && GameController.WantExit == false){
-				TheJoyScript.JoyRebond |= 16u ;
+			if((TheJoyScript.JoyButton & TheJoyScript.JOY_A) != 0 && GameController.WantExit == false){
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_A ;
 				int x = TheJoyScript.MousePosition.x ;
 				int y = TheJoyScript.MousePosition.y ;
 				bool ok = false ;
@@ -124,8 +124,8 @@ public static class ShowImageScript
 			}
 		}
 		if(TheMode == 1){ // -+- SCENE2 -+- 
-			if((TheJoyScript.JoyButton & 16u) != 0){
-				TheJoyScript.JoyRebond |= 16u ;
+			if((TheJoyScript.JoyButton & TheJoyScript.JOY_A) != 0){
+				TheJoyScript.JoyRebond |= TheJoyScript.JOY_A ;
 				int x = TheJoyScript.MousePosition.x ;
 				int y = TheJoyScript.MousePosition.y ;
 				// The link button covers x 450 to 827 and y 590 to 680 in the same mouse

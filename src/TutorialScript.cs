@@ -219,12 +219,12 @@ public static class TutorialScript
                     }
                     // A click only acts while the pointer is over a row. The choice used is the
                     // one set by hovering, which may have been throttled away from row k.
-                    if ((TheJoyScript.JoyButton & 16) != 0)
+                    if ((TheJoyScript.JoyButton & TheJoyScript.JOY_A) != 0)
                     {
                         GameController.PlayExtra2D(GameController.GCO.Sound_Validation, 1.0f, 1.0f, 0f);
                         // Marks button bit 16 as already handled so that holding the click does
                         // not trigger the selection again.
-                        TheJoyScript.JoyRebond |= 16;
+                        TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
                         // The subtitle state is reset before any lesson loads. TextSound = -1
                         // makes sure the first line plays its cue.
                         TotalList = 0;

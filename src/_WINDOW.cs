@@ -364,7 +364,7 @@ public class ItemsWindowScript
 					DelayCpt=0.1f;
 					// Setting the press in JoyRebond stops the same press from also counting as a
 					// click on a window button.
-					TheJoyScript.JoyRebond|=16;
+					TheJoyScript.JoyRebond|=TheJoyScript.JOY_A;
 				
 					// Clicking the item already selected changes nothing; only a new item updates
 					// the info window and the action buttons.
@@ -614,7 +614,7 @@ public class WindowButtonScript
 		
 		// The text constructor does this but the TXT constructor does not, so only buttons built
 		// from plain text ignore a press still held from before.
-		TheJoyScript.JoyRebond|=16;// memorise touch on bouton issue from phase_choice
+		TheJoyScript.JoyRebond|=TheJoyScript.JOY_A;// memorise touch on bouton issue from phase_choice
 	}
 	
 		
@@ -680,7 +680,7 @@ public class WindowButtonScript
 	{
 		if(Clicked==true)
 		{
-			TheJoyScript.JoyRebond|=16;
+			TheJoyScript.JoyRebond|=TheJoyScript.JOY_A;
 			return true;
 		}
 		
