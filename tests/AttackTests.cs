@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Jobs 12 and 17: ATTACK from Leandre's command window, the target, the attack window, the attack
+// ATTACK from Leandre's command window, the target, the attack window, the attack
 // played with its damage and experience, the super attack, death and the soul. Attack window rows
 // y 210+60n (0 Punch, 1 Kick without a weapon); BACK at (385,570), ATTACK at (515,570).
 public class AttackTests

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Jobs 8, 9, 10 and 19: the battle loads, its opening cutscene plays, then the conditions, the
+// The battle loads, its opening cutscene plays, then the conditions, the
 // player's turn, inspection, the command window and the camera.
 public class BattleOpeningTests
 {

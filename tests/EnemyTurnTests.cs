@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Jobs 15 and 18 and the way back through 6: END, the enemy turn and its AI, enemy attacks on Leandre,
+// END, the enemy turn and its AI, enemy attacks on Leandre,
 // game over, the turn limit and Escape, each end freeing the battle, the ending, the title and a
 // second NEW GAME. Leandre starts on (6,4); the captain on (1,4) and the soldiers on (0,3..5).
 public class EnemyTurnTests

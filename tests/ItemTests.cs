@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Job 13: the items window, USE, GIVE and EQUIP, from Leandre's turn as the player reaches it.
+// The items window, USE, GIVE and EQUIP, from Leandre's turn as the player reaches it.
 // Rows at y 210+60n (slot 0 gold, 1 bread, 2 the next item), action buttons at (802,460) and
 // (1082,460), BACK at (510,570); each is clicked inside its box.
 public class ItemTests

@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 11 and 16: MOVE with waypoints, picking up, a chest's loot window, the facing, and the action
+// MOVE with waypoints, picking up, a chest's loot window, the facing, and the action
 // break with its dice, from Leandre's turn as the player reaches it. Leandre stands on (6,4) with 6 AP
 // (a step costs 1); the captain on (1,4) and the soldiers on (0,3..5) face +x.
 public class MoveTests

@@ -5,7 +5,7 @@ using static TestGame;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Jobs 1-7: the game started the way the player starts it, from boot to the title and its menus.
+// The game started the way the player starts it, from boot to the title and its menus.
 public class StartTests
 {
 	static string Subtitle()

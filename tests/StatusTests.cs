@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 14: the status screen, opened from STATUS in Leandre's command window.
+// The status screen, opened from STATUS in Leandre's command window.
 public class StatusTests
 {
 	// Leandre's turn, his command window, then STATUS: the friendly units are lit for picking.
