@@ -120,7 +120,6 @@ public static class CameraCinemaScript {
         VignettingActivated = active_vignetting;
 
         DisableFlareLayer = disable_flare_layer;
-        DisableFlareLayer = disable_flare_layer;
         // The flare layer is fetched by name and the cast is unchecked, so the camera must carry a
         // FlareLayer component whenever this flag is set.
         if (disable_flare_layer) {
