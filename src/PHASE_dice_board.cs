@@ -9,12 +9,10 @@ public static class PHASE_dice_board
 		GameScript.GamePhase = GameScript.GamePhaseMode.PHASE_dice_board;
 		HelpBarScript.Reset();
 		
-		string	attackername;
-		attackername = string.Empty;
-		// The name shown is the unit at indexboardunit_to, even though the variable is called
-		// attackername.
-		attackername = CharacterDataScript.GetName(GameScript.GameCharacters[GameScript.BoardUnit[indexboardunit_to].GameCharacterInstanceIndex].ID)+AllTextScript.Get(AllTextScript.TXT.DICE1)+value_to_beat+AllTextScript.Get(AllTextScript.TXT.DICE2);
-		DiceBoardScript.Init(value_to_beat,indexboardunit_from,indexboardunit_to,attackername);
+		string	infostring;
+		infostring = string.Empty;
+		infostring = CharacterDataScript.GetName(GameScript.GameCharacters[GameScript.BoardUnit[indexboardunit_to].GameCharacterInstanceIndex].ID)+AllTextScript.Get(AllTextScript.TXT.DICE1)+value_to_beat+AllTextScript.Get(AllTextScript.TXT.DICE2);
+		DiceBoardScript.Init(value_to_beat,indexboardunit_from,indexboardunit_to,infostring);
 		TheJoyScript.JoyRebond |= TheJoyScript.JOY_A;
 		
 		GameScript.InfoWindow[0].SetActiveCharacterIndex(GameScript.BoardUnit[indexboardunit_from].GameCharacterInstanceIndex,0,430);
