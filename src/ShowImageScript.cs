@@ -26,13 +26,13 @@ public static class ShowImageScript
 		}else{
 			// Language 0 loads the "e" image, 1 the "j" image and 2 the "f" image; any other value
 			// leaves TitleScr null.
-			if(GameController.CurrentLanguage == (int) 0){
+			if(GameController.CurrentLanguage == 0){
 				TitleScr = (Texture2D) Resources.Load("endinge", typeof(Texture2D)) ;
 			}
-			if(GameController.CurrentLanguage == (int) 1){
+			if(GameController.CurrentLanguage == 1){
 				TitleScr = (Texture2D) Resources.Load("endingj", typeof(Texture2D)) ;
 			}
-			if(GameController.CurrentLanguage == (int) 2){
+			if(GameController.CurrentLanguage == 2){
 				TitleScr = (Texture2D) Resources.Load("endingf", typeof(Texture2D)) ;
 			}
 		}
@@ -106,15 +106,15 @@ public static class ShowImageScript
 				// Three 85-pixel circles on one row at screen y 524, centred at x 278, 636 and
 				// 1016; their left-to-right order gives languages 0, 2, 1.
 				if(InCircle(x, y, 160+118, 176+348, 85)){
-					GameController.CurrentLanguage = (int) 0 ;
+					GameController.CurrentLanguage = 0 ;
 					ok = true ;
 				}
 				if(InCircle(x, y, 518+118, 176+348, 85)){
-					GameController.CurrentLanguage = (int) 2 ;
+					GameController.CurrentLanguage = 2 ;
 					ok = true ;
 				}
 				if(InCircle(x, y, 898+118, 176+348, 85)){
-					GameController.CurrentLanguage = (int) 1 ;
+					GameController.CurrentLanguage = 1 ;
 					ok = true ;
 				}
 				if(ok == true && GameController.WantExit == false){
@@ -132,13 +132,13 @@ public static class ShowImageScript
 				// coordinates as the circles.
 				if((x >= 450 && x <= 450+377) && (y >= 590 && y <= 590+90)){
 					// -+- URL -+-
-					if(GameController.CurrentLanguage == (int) 0){
+					if(GameController.CurrentLanguage == 0){
 						Application.OpenURL("http://studio.example/?portfolio=thermidor1789") ;
 					}
-					if(GameController.CurrentLanguage == (int) 1){
+					if(GameController.CurrentLanguage == 1){
 						Application.OpenURL("http://studio.example/?portfolio=thermidor1789&lang=ja") ;
 					}
-					if(GameController.CurrentLanguage == (int) 2){
+					if(GameController.CurrentLanguage == 2){
 						Application.OpenURL("http://studio.example/?portfolio=thermidor1789-fr&lang=fr") ;
 					}
 				}

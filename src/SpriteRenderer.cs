@@ -353,8 +353,7 @@ public class SpriteRenderer : MonoBehaviour {
     /// </summary>
     void RequestFont(int n)
     {
-        string TheString = TheFontRecord[n].str;
-        TFont0.RequestCharactersInTexture(TheString, 32, (TheFontRecord[n].fontstyle));
+        TFont0.RequestCharactersInTexture(TheFontRecord[n].str, 32, (TheFontRecord[n].fontstyle));
     }
     void BuildFontQuads(int n)
     {
@@ -3388,8 +3387,7 @@ public class SpriteRenderer : MonoBehaviour {
 		rotationQuat = Quaternion.LookRotation(universePosition);
 		if (zRot != 0)
 		{
-			Quaternion rotationQuat2 = Quaternion.AngleAxis(zRot, forwardVector);
-			rotationQuat *= rotationQuat2;
+			rotationQuat *= Quaternion.AngleAxis(zRot, forwardVector);
 		}
 		
 		boxCorners[0].x = -drawData[spriteIndex].sprInfo.referencePixel.x * scale.x; boxCorners[0].y = drawData[spriteIndex].sprInfo.referencePixel.y * scale.y; boxCorners[0].z = 0;
@@ -3747,8 +3745,7 @@ public class SpriteRenderer : MonoBehaviour {
 		rotationQuat = Quaternion.LookRotation(universePosition);
 		if (zRot != 0)
 		{
-			Quaternion rotationQuat2 = Quaternion.AngleAxis(zRot, forwardVector);
-			rotationQuat *= rotationQuat2;
+			rotationQuat *= Quaternion.AngleAxis(zRot, forwardVector);
 		}
 		boxCorners[0].x = -drawData[spriteIndex].sprInfo.referencePixel.x; boxCorners[0].y = drawData[spriteIndex].sprInfo.referencePixel.y; boxCorners[0].z = 0;
         boxCorners[1] = boxCorners[0]; boxCorners[1].y -= drawData[spriteIndex].sprInfo.height;
@@ -3883,8 +3880,7 @@ public class SpriteRenderer : MonoBehaviour {
 		rotationQuat = Quaternion.LookRotation(universePosition);
 		if (zRot != 0)
 		{
-			Quaternion rotationQuat2 = Quaternion.AngleAxis(zRot, forwardVector);
-			rotationQuat *= rotationQuat2;
+			rotationQuat *= Quaternion.AngleAxis(zRot, forwardVector);
 		}
 		boxCorners[0].x = -drawData[spriteIndex].sprInfo.referencePixel.x * scale.x; boxCorners[0].y = drawData[spriteIndex].sprInfo.referencePixel.y * scale.y; boxCorners[0].z = 0;
         boxCorners[1] = boxCorners[0]; boxCorners[1].y -= drawData[spriteIndex].sprInfo.height * scale.y;
