@@ -14,9 +14,6 @@ public static class CharacterDataScript
 		C_Soldier
 	}
 
-	/// <summary>
-	/// Friend must stay 0: several phases test (int)SIDE == 0 for the player's side.
-	/// </summary>
 	public enum Side
 	{
 		Friend = 0,

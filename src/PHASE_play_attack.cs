@@ -313,7 +313,7 @@ public static void Update(float dt)
 				int CharIndexTo = GameScript.BoardUnit[AttackBuilderScript.indexBoardUnit_to].GameCharacterInstanceIndex;
 				if (FromActionBreak)
 				{
-					if (GameScript.GameCharacters[GameScript.BoardUnit[AttackBuilderScript.indexBoardUnit_to].GameCharacterInstanceIndex].SIDE == 0)
+					if (GameScript.GameCharacters[GameScript.BoardUnit[AttackBuilderScript.indexBoardUnit_to].GameCharacterInstanceIndex].SIDE == CharacterDataScript.Side.Friend)
 					{
 						MusicManagerScript.ChangeMood(MusicManagerScript.Mood.PlayerTurn, true);
 					}
@@ -455,7 +455,7 @@ public static void Update(float dt)
 				{
 					// After an action break the target's side gets control back.
 					GameScript.CurrentBoardUnitSelected = AttackBuilderScript.indexBoardUnit_to;
-					if ((int)GameScript.GameCharacters[GameScript.BoardUnit[AttackBuilderScript.indexBoardUnit_to].GameCharacterInstanceIndex].SIDE == 0)
+					if (GameScript.GameCharacters[GameScript.BoardUnit[AttackBuilderScript.indexBoardUnit_to].GameCharacterInstanceIndex].SIDE == CharacterDataScript.Side.Friend)
 					{
 						PHASE_command_window.Start();
 					}
@@ -466,7 +466,7 @@ public static void Update(float dt)
 				}
 				else
 				{
-					if ((int)GameScript.GameCharacters[GameScript.BoardUnit[AttackBuilderScript.IndexBoardUnit_from].GameCharacterInstanceIndex].SIDE == 0)
+					if (GameScript.GameCharacters[GameScript.BoardUnit[AttackBuilderScript.IndexBoardUnit_from].GameCharacterInstanceIndex].SIDE == CharacterDataScript.Side.Friend)
 					{
 						PHASE_command_window.Start();
 					}

@@ -72,9 +72,9 @@ public static void Update(float dt)
 	{
 		int GameCharacterInstanceIndex  = GameScript.BoardUnit[slot].GameCharacterInstanceIndex;
 		int windowIndex = 1;
-		// Friendly units (SIDE 0) go to window 0 in blue tones, all others to window 1 in red
+		// Friendly units go to window 0 in blue tones, all others to window 1 in red
 		// tones.
-		if ((int)GameScript.GameCharacters[GameCharacterInstanceIndex].SIDE == 0)
+		if (GameScript.GameCharacters[GameCharacterInstanceIndex].SIDE == CharacterDataScript.Side.Friend)
 		{
 			windowIndex = 0;
 		}

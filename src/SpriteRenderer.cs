@@ -2091,7 +2091,7 @@ public class SpriteRenderer : MonoBehaviour {
         // offset above and below (-8..728 with a zero offset). X follows the sprite, widened by
         // the overscan X offset on both sides.
         tl.y = -8.0f-GameController.AndroidTVOverscanOffsetPixelY;
-        br.y = 720.0f+8.0f+GameController.AndroidTVOverscanOffsetPixelY;
+        br.y = PROJECTION_SCREEN_SIZE_HEIGHT+8.0f+GameController.AndroidTVOverscanOffsetPixelY;
         tl.x -= GameController.AndroidTVOverscanOffsetPixelX;
         br.x += GameController.AndroidTVOverscanOffsetPixelX;
 

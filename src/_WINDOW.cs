@@ -483,7 +483,7 @@ public class SkillNameWindowScript
 		CurrentAttack=n;
 		FaceID=CharacterDataScript.GetFace(GameScript.GameCharacters[GameScript.BoardUnit[AttackBuilderScript.IndexBoardUnit_from].GameCharacterInstanceIndex].ID);
 		// Side 0 gets frame sprite 80 and all other sides get 81.
-		if((int)GameScript.GameCharacters[GameScript.BoardUnit[AttackBuilderScript.IndexBoardUnit_from].GameCharacterInstanceIndex].SIDE==0) CadreSpr=80;
+		if(GameScript.GameCharacters[GameScript.BoardUnit[AttackBuilderScript.IndexBoardUnit_from].GameCharacterInstanceIndex].SIDE==CharacterDataScript.Side.Friend) CadreSpr=80;
 		else CadreSpr=81;
 		
 		CurrentAttackIndex=PHASE_play_attack.CurrentAttackPlaying;
