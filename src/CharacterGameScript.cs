@@ -209,15 +209,15 @@ public class CharacterGameScript : MonoBehaviour
             CameraCinemaScript.Stop(-1f);
             GameController.SetCameraSuperSkill(true);
             GameController.SetSpeedLine(true, 0, new Color(1f, 1f, 1f, 1f), new Color(0f, 0f, 0f, 1f));
-            // Layer 16 is set on both attacker and target so that the super-skill camera setup can
+            // The super-skill layer is set on both attacker and target so that the camera setup can
             // treat them separately from the rest of the board.
-            GameController.ChangeLayer(gameObject, 16);
+            GameController.ChangeLayer(gameObject, (int)GameController.LAYER.SUPERSKILL);
             ActiveDoubleFace();
 
             int IndexOpp = AttackBuilderScript.indexBoardUnit_to;
             GameObject Opp = GameScript.BoardUnit[IndexOpp].GameChara3D;
             CharacterGameScript CGS2 = Opp.GetComponent<CharacterGameScript>();
-            GameController.ChangeLayer(CGS2.gameObject, 16);
+            GameController.ChangeLayer(CGS2.gameObject, (int)GameController.LAYER.SUPERSKILL);
             CGS2.ActiveDoubleFace();
             CameraCinemaScript.Start(AttackBuilderScript.IndexBoardUnit_from, AttackBuilderScript.indexBoardUnit_to, CameraCinemaScript.CineMode.SuperAttack, 32f, true, true);	
             GameController.PlayExtra2D( GameController.GCO.Sound_Flash, 1f, 1f, 0f );
@@ -261,8 +261,8 @@ public class CharacterGameScript : MonoBehaviour
 
                     int indexFoe = AttackBuilderScript.indexBoardUnit_to;
                     int IndexGameCharacteristics = GameScript.BoardUnit[indexFoe].GameCharacterInstanceIndex;
-                    GameObject MyObj = GameScript.BoardUnit[indexFoe].GameChara3D;
-                    CharacterGameScript TargetCGS = MyObj.GetComponent<CharacterGameScript>();
+                    GameObject FoeObj = GameScript.BoardUnit[indexFoe].GameChara3D;
+                    CharacterGameScript TargetCGS = FoeObj.GetComponent<CharacterGameScript>();
 
                     // In a super attack, the lethal hit does not kill at impact time; see the
                     // damage branch below. The death plays here, after the whole sequence ends.
@@ -363,10 +363,10 @@ public class CharacterGameScript : MonoBehaviour
 
                 int indexFoe = AttackBuilderScript.indexBoardUnit_to;
                 int IndexGameCharacteristics = GameScript.BoardUnit[indexFoe].GameCharacterInstanceIndex;
-                GameObject MyObj = GameScript.BoardUnit[indexFoe].GameChara3D;
-                CharacterGameScript TargetCGS = MyObj.GetComponent<CharacterGameScript>();
+                GameObject FoeObj = GameScript.BoardUnit[indexFoe].GameChara3D;
+                CharacterGameScript TargetCGS = FoeObj.GetComponent<CharacterGameScript>();
                 PHASE_play_attack.TotalDamage += PHASE_play_attack.CurrentAttackHit;
-                GameController.GetAttributeValueFromPool(MyObj.transform.position + new Vector3(0f, 1.5f, 0f), new Vector3(1f, 1f, 1f), "HP", -PHASE_play_attack.CurrentAttackHit);
+                GameController.GetAttributeValueFromPool(FoeObj.transform.position + new Vector3(0f, 1.5f, 0f), new Vector3(1f, 1f, 1f), "HP", -PHASE_play_attack.CurrentAttackHit);
                 GameScript.GameCharacters[IndexGameCharacteristics].HP -= PHASE_play_attack.CurrentAttackHit;
                 // HP is clamped at 0, so later checks can use HP <= 0.
                 if (GameScript.GameCharacters[IndexGameCharacteristics].HP < 0) GameScript.GameCharacters[IndexGameCharacteristics].HP = 0;
@@ -400,12 +400,12 @@ public class CharacterGameScript : MonoBehaviour
                 GoEndAttack();
                 int indexFoe = AttackBuilderScript.indexBoardUnit_to;
                 int IndexGameCharacteristics = GameScript.BoardUnit[indexFoe].GameCharacterInstanceIndex;
-                GameObject MyObj = GameScript.BoardUnit[indexFoe].GameChara3D;
-                CharacterGameScript TargetCGS = MyObj.GetComponent<CharacterGameScript>();
+                GameObject FoeObj = GameScript.BoardUnit[indexFoe].GameChara3D;
+                CharacterGameScript TargetCGS = FoeObj.GetComponent<CharacterGameScript>();
                 TargetCGS.GoMissAttack();
                 GameController.PlayExtra2D( GameController.GCO.Sound_Fouit, 0.75f, UnityEngine.Random.Range(0.7f, 1.0f), 0f);
-                GameController.GetAttributeLabelFromPool(MyObj.transform.position + new Vector3(0f, 1.5f, 0f), new Vector3(1f, 1f, 1f), "MISS", new Color(1f, 1f, 0f, 1f));
-                GameController.PlayExtra3D( MyObj.transform.position + new Vector3(0f, 1f, 0f), GameController.GCO.Sound_Zap, 1f,UnityEngine.Random.Range(0.8f, 1.0f));
+                GameController.GetAttributeLabelFromPool(FoeObj.transform.position + new Vector3(0f, 1.5f, 0f), new Vector3(1f, 1f, 1f), "MISS", new Color(1f, 1f, 0f, 1f));
+                GameController.PlayExtra3D( FoeObj.transform.position + new Vector3(0f, 1f, 0f), GameController.GCO.Sound_Zap, 1f,UnityEngine.Random.Range(0.8f, 1.0f));
             }
         }
     }
@@ -757,8 +757,8 @@ public class CharacterGameScript : MonoBehaviour
     {
         Etat = State.MissAttack;
         MoveCpt = 0f;
-        int IndexMe = AttackBuilderScript.IndexBoardUnit_from;
-        MissAttackDestination = GameScript.BoardUnit[IndexMe].GameChara3D.transform.TransformDirection(new Vector3(0f, 0f, 0.5f));
+        int IndexBoardAttacker = AttackBuilderScript.IndexBoardUnit_from;
+        MissAttackDestination = GameScript.BoardUnit[IndexBoardAttacker].GameChara3D.transform.TransformDirection(new Vector3(0f, 0f, 0.5f));
         if (UnityEngine.Random.value > 0.5f) MissAttackDestination = Quaternion.Euler(0f, 90f, 0f) * MissAttackDestination;
         else MissAttackDestination = Quaternion.Euler(0f, -90f, 0f) * MissAttackDestination;
         MissAttackDestination += transform.position;
@@ -773,14 +773,14 @@ public class CharacterGameScript : MonoBehaviour
     /// </summary>
     private void PlayImpact(int impact_type)
     {
-        int IndexMe = AttackBuilderScript.IndexBoardUnit_from;
+        int IndexBoardAttacker = AttackBuilderScript.IndexBoardUnit_from;
         float PowerPos = 0.7f, PowerFoe = 0.3f;
         if (impact_type == 2)
         {
             PowerPos = 0.9f;
             PowerFoe = 0.1f;
         }
-        Vector3 Pos = transform.position * PowerPos + GameScript.BoardUnit[IndexMe].GameChara3D.transform.position * PowerFoe;
+        Vector3 Pos = transform.position * PowerPos + GameScript.BoardUnit[IndexBoardAttacker].GameChara3D.transform.position * PowerFoe;
         Pos.y += UnityEngine.Random.Range(1f, 1.5f);
 
         GameController.PlayExtra3D(Pos, GameController.GCO.Sound_BodyHit, 1.0f, UnityEngine.Random.Range(0.8f, 1.0f));
@@ -805,7 +805,7 @@ public class CharacterGameScript : MonoBehaviour
         }
 
         // Impact en face attaquant
-        if (PHASE_play_attack.SuperSkillAttack && Super == 0) GameController.GetImpactSuper(Pos, GameScript.BoardUnit[IndexMe].GameChara3D.transform.rotation);
+        if (PHASE_play_attack.SuperSkillAttack && Super == 0) GameController.GetImpactSuper(Pos, GameScript.BoardUnit[IndexBoardAttacker].GameChara3D.transform.rotation);
         else if (UnityEngine.Random.value > 0.5f) GameController.GetImpact1(Pos, transform.rotation);
         else GameController.GetImpact2(Pos, transform.rotation);
     }
@@ -910,14 +910,14 @@ public class CharacterGameScript : MonoBehaviour
     {
         Etat = State.Impact;
         CurrentStrAnim = string.Empty;
-        int UsedScreen = UnityEngine.Random.Range(1, 5);
-        if (UsedScreen == LastImpact)
+        int ImpactNumber = UnityEngine.Random.Range(1, 5);
+        if (ImpactNumber == LastImpact)
         {
-            UsedScreen++;
-            if (UsedScreen == 5) UsedScreen = 1;
+            ImpactNumber++;
+            if (ImpactNumber == 5) ImpactNumber = 1;
         }
-        string AnimIndex = "Impact" + UsedScreen.ToString();
-        LastImpact = UsedScreen;
+        string AnimIndex = "Impact" + ImpactNumber.ToString();
+        LastImpact = ImpactNumber;
 		float Speed = 1f;
 		// Impact type 3, the last hit of a strong attack, reuses the Eject clip at exactly 0.5
 		// speed. It then uses type 0 punch sounds and effects.
@@ -980,7 +980,7 @@ public class CharacterGameScript : MonoBehaviour
     {
         Etat = State.Over;
         MoveCpt = 0f;
-        GameController.ChangeLayer(gameObject, 14);
+        GameController.ChangeLayer(gameObject, (int)GameController.LAYER.INVISIBLE);
         GameScript.GameCharacters[GameScript.BoardUnit[CurrentBoardIndex].GameCharacterInstanceIndex].IsDead = true;
     }
 
@@ -1174,8 +1174,7 @@ public class CharacterGameScript : MonoBehaviour
         int TotalCase = 0;
         for (int i = 0; i < GridScript.TotalWayPoint; ++i)
         {
-            int Nb = GridScript.AllWayPoint[i].xcaselist.Count - 1;
-            TotalCase += Nb;
+            TotalCase += GridScript.AllWayPoint[i].xcaselist.Count - 1;
         }
         ++TotalCase; // on part de la première case
 
@@ -1889,7 +1888,7 @@ public class CharacterGameScript : MonoBehaviour
                 if (BeforeActionBreakCpt <= 0f && GameScript.GameBusyCpt <= 0f)
                 {
                     // Better rotation.
-                    Vector3 XXX = transform.position;
+                    Vector3 CurrentPos = transform.position;
                     // Finds the spline parameter closest to the current position by sampling 100
                     // points, so the move resumes from there after the pause.
                     float SplineByPass = _splineLength / 100f;      // on teste 100 fois la distance
@@ -1898,7 +1897,7 @@ public class CharacterGameScript : MonoBehaviour
                     {
                         PositionTangent pt;
                         Spline.EvalPositionTangentParametrized(Mathf.Clamp(y * SplineByPass, 0, _splineLength), out pt);
-                        float actiondist = Vector3.Distance(pt.Position, XXX);
+                        float actiondist = Vector3.Distance(pt.Position, CurrentPos);
                         if (actiondist < Best)
                         {
                             Best = actiondist;
@@ -1973,14 +1972,14 @@ public class CharacterGameScript : MonoBehaviour
                 // re double orientation and move of each other
                 if (Remove)
                 {
-                    Vector3 XXX = transform.position;
+                    Vector3 CurrentPos = transform.position;
                     float SplineByPass = _splineLength / 100f;      // on teste 100 fois la distance
                     float Best = 1000000f;
                     for (int y = 0; y < 100; ++y)
                     {
                         PositionTangent pt;
                         Spline.EvalPositionTangentParametrized(Mathf.Clamp(y * SplineByPass, 0, _splineLength), out pt);
-                        float actiondist = Vector3.Distance(pt.Position, XXX);
+                        float actiondist = Vector3.Distance(pt.Position, CurrentPos);
                         if (actiondist < Best)
                         {
                             Best = actiondist;
@@ -2003,8 +2002,7 @@ public class CharacterGameScript : MonoBehaviour
         if (ShadowRender)
         {
             GameController.SpriteEffect.SetRenderingParametersIndex(0);
-            Vector3 ShadowPos = transform.position;
-            GameController.SpriteEffect.Insert3DSpriteShadow(ShadowPos, 0.9f, 0, 0.4f, 0.035f);
+            GameController.SpriteEffect.Insert3DSpriteShadow(transform.position, 0.9f, 0, 0.4f, 0.035f);
         }
 
         #region weapon
