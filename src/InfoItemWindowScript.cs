@@ -39,12 +39,12 @@ public class InfoItemWindowScript {
 	{
 		string ret = string.Empty;
 		int Length = str.Length;
-		bool found = true;
-		while(start<Length && found)
+		bool searching = true;
+		while(start<Length && searching)
 		{
 			if(str[start]=='@')
 			{
-				found = false;
+				searching = false;
 				start++;
 			}
 			else

@@ -47,20 +47,20 @@ public static class MoviePlayerScript
 		Etat = 0 ;
 
 		GameController.GCO.VideoPlane.transform.position = new Vector3(0.0f, 0.0f, 3.0f) ;
-		int xtest = (int) (GameController.TheCamera.camera.pixelWidth) ;
-		int ytest = (int) (GameController.TheCamera.camera.pixelHeight) ;
+		int xtest = GameController.TheCamera.camera.pixelWidth ;
+		int ytest = GameController.TheCamera.camera.pixelHeight ;
 
 		Vector3 scnew = new Vector3(0.0f, 0.0f, 3.0f) ;
 		// Fits a 16:9 area inside the screen: if the width at 16:9 needs less height than the
 		// screen has, bars go top and bottom, otherwise on the sides. E.g. 1280x1024 gives 720
 		// high, so scnew.y = 512 - 360 = 152.
-		int xnew = (int) (xtest/1.77777f) ;
-		if(xnew <= ytest){
-			scnew.y = ((int)(ytest/2)) - ((int)(xnew/2)) ;
+		int heightAtFullWidth = (int) (xtest/1.77777f) ;
+		if(heightAtFullWidth <= ytest){
+			scnew.y = ytest/2 - heightAtFullWidth/2 ;
 		}else{
-			int ynew = (int) (ytest * 1.77777f) ;
-			if(ynew <= xtest){
-				scnew.x = ((int)(xtest/2)) - ((int)(ynew/2)) ;
+			int widthAtFullHeight = (int) (ytest * 1.77777f) ;
+			if(widthAtFullHeight <= xtest){
+				scnew.x = xtest/2 - widthAtFullHeight/2 ;
 			}
 		}
 

@@ -449,7 +449,7 @@ public static class MusicManagerScript
 
 		// Time
 
-		double dt=AudioSettings.dspTime;
+		double dspNow=AudioSettings.dspTime;
 
 
 
@@ -490,7 +490,7 @@ public static class MusicManagerScript
 				case ChannelStatus.PlayingBlock:
 				{
 					// Is Dsp times end ?
-					if(dt>TheMusicChannel[c].EndDSPTime+2.0)
+					if(dspNow>TheMusicChannel[c].EndDSPTime+2.0)
 					{
 						// We have stop music to ended too much, pass to idle mode
 						TheMusicChannel[c].Status=ChannelStatus.Idle;
@@ -500,7 +500,7 @@ public static class MusicManagerScript
 						if(CurrentMood==TheMusicChannel[c].TheMoodDest)
 						{
 							// Test if we waiting for the end of music of this block
-							if(dt>=TheMusicChannel[c].EndDSPTime-2.0)
+							if(dspNow>=TheMusicChannel[c].EndDSPTime-2.0)
 							{
 								// If this mood is current than get another block for a seamless transition
 								if(!HasQueuePlayingBlockMood(CurrentMood))
@@ -541,7 +541,7 @@ public static class MusicManagerScript
 					else
 					{
 						// Have we stop playing, for not go waiting block
-						if(dt>TheMusicChannel[c].EndDSPTime+2.0 || TheMusicChannel[c].BlockIndex<0)
+						if(dspNow>TheMusicChannel[c].EndDSPTime+2.0 || TheMusicChannel[c].BlockIndex<0)
 						{
 							// We don't wait to have a next block
 							TheMusicChannel[c].Status=ChannelStatus.Idle;
@@ -552,7 +552,7 @@ public static class MusicManagerScript
 
 				case ChannelStatus.QueuePlayingBlock:
 				{
-					if(dt>=TheMusicChannel[c].StartDSPTime)
+					if(dspNow>=TheMusicChannel[c].StartDSPTime)
 					{
 						TheMusicChannel[c].Status=ChannelStatus.PlayingBlock;
 					}
@@ -561,7 +561,7 @@ public static class MusicManagerScript
 
 				case ChannelStatus.QueuePlayingTransition:
 				{
-					if(dt>=TheMusicChannel[c].StartDSPTime || TheMusicChannel[c].BlockIndex<0)
+					if(dspNow>=TheMusicChannel[c].StartDSPTime || TheMusicChannel[c].BlockIndex<0)
 					{
 						TheMusicChannel[c].Status=ChannelStatus.PlayingTransition;
 						// The mood switches when the transition starts, not when it is requested,
@@ -630,7 +630,7 @@ public static class MusicManagerScript
 					else
 					{
 						// Test the end time
-						if(dt>TheMusicChannel[c].EndDSPTime+2.0)
+						if(dspNow>TheMusicChannel[c].EndDSPTime+2.0)
 						{
 							// We don't wait to have a next block
 							TheMusicChannel[c].Status=ChannelStatus.Idle;

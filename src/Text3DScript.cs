@@ -26,7 +26,7 @@ public static class Text3DScript {
     private static float[] DestValue = null;
     private static float[] DestSpeed = null;
     private static Vector3[] StartPosition = null;
-   private static Vector3[] StartQuaternion = null;
+   private static Vector3[] StartEuler = null;
 
     private static float YBand = 0;
     private static float YBandSpeed = 0;
@@ -67,8 +67,8 @@ public static class Text3DScript {
         for(int i=0; i<TheLetters.Length; ++i) {
             DestPosition [i] =  TheLetters [i].transform.position + new Vector3 (0f, 0f, 0f);
             	TheLetters [i].transform.position+=new Vector3(100f,100f,-400f);
-            StartQuaternion [i] =  new Vector3(i*0,i*300,i*0);
-            TheLetters [i].transform.rotation=Quaternion.Euler(StartQuaternion[i]);
+            StartEuler [i] =  new Vector3(i*0,i*300,i*0);
+            TheLetters [i].transform.rotation=Quaternion.Euler(StartEuler[i]);
             StartPosition [i] = TheLetters [i].transform.position;
             DestValue [i] = 0.3f - ((float)i) * 0.1f;
             // At 0.8 per second, letter 0 needs (1-0.3)/0.8 = 0.875 s to land.
@@ -109,7 +109,7 @@ public static class Text3DScript {
         TheLetters = new GameObject[k];
         DestPosition =  new Vector3[k];
 	StartPosition =  new Vector3[k];
-        StartQuaternion =  new Vector3[k];
+        StartEuler =  new Vector3[k];
         DestValue =  new float[k];
         DestSpeed =  new float[k];
 
@@ -202,7 +202,7 @@ public static class Text3DScript {
 
         TheLetters[i].transform.position = Vector3.Lerp (StartPosition [i], DestPosition [i], DestValue [i]) + new Vector3(0,1,0)*alpha;
 
-                 Vector3 v3 = Vector3.Lerp (StartQuaternion [i], new Vector3 (0f, 180f, 0f), DestValue [i])  + new Vector3(0f,6,2f)*alpha;;
+                 Vector3 v3 = Vector3.Lerp (StartEuler [i], new Vector3 (0f, 180f, 0f), DestValue [i])  + new Vector3(0f,6,2f)*alpha;;
                 TheLetters [i].transform.rotation = Quaternion.Euler (v3);
         }
 
@@ -404,7 +404,7 @@ public static class Text3DScript {
         DestPosition = null;
         DestValue = null;
         StartPosition=null;
-        StartQuaternion = null;
+        StartEuler = null;
 
         DestSpeed = null;
     }
