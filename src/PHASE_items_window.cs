@@ -22,9 +22,8 @@ public static class PHASE_items_window{
         GameScript.ItemsWindow.SetDestX(60.0f);
         GameScript.MpApPos=new Vector3(96.0f, 1000.0f, 1.0f);
 		int i_char=GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].GameCharacterInstanceIndex;
-		int ap=GameScript.GameCharacters[i_char].AP;
         // Shows the unit's current AP as the remaining AP while choosing.
-        GridScript.WayPointLeftAP=ap;
+        GridScript.WayPointLeftAP=GameScript.GameCharacters[i_char].AP;
 		ItemBuilderScript.Current_IndexItemCarry=-1;
 		ItemBuilderScript.IndexBoardUnit_from=-1;
 		ItemBuilderScript.indexBoardUnit_to=-1;

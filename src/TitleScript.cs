@@ -496,7 +496,7 @@ public static class TitleScript
         }
         
         // Current Choice not selected ?
-        if ((TheJoyScript.JoyButton & (uint)(TheJoyScript.JOY_A)) != 0 && Decided < 0)
+        if ((TheJoyScript.JoyButton & TheJoyScript.JOY_A) != 0 && Decided < 0)
         {
             // Resetting ZoomCpt starts the confirmation timer: the blink and the exit request both
             // wait until ZoomCpt passes 2, which takes about 0.5 s.
@@ -548,8 +548,8 @@ public static class TitleScript
         // release them.
         titletex0 = null;
         titletex1 = null;
-        // The lights are children of the title, so they are destroyed with it; 483 only clears the
-        // references.
+        // The lights are children of the title, so they are destroyed with it; nulling them below only
+        // clears the references.
         Object.DestroyImmediate(TheTitle);
         Object.DestroyImmediate(TheSky);
         Object.DestroyImmediate(TheBirds);
