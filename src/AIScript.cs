@@ -232,7 +232,7 @@ public static class AIScript
 			// Starts at 1 because the unit's own position is already in the sum, so the mean
 			// includes it: two players at (2,0,0) and (4,0,0) with the unit at (0,0,0) give all =
 			// (2,0,0).
-			float all_dist = 1;
+			float all_count = 1;
 			Vector3 all = source;
 			
 			for(int bi = 0; bi < GameScript.TotalBoardUnit; bi++)
@@ -241,13 +241,13 @@ public static class AIScript
 				if(GameScript.GameCharacters[cj].SIDE != CharacterDataScript.Side.Friend) continue;
 				
 				all += GridScript.CurrentGrid[GameScript.BoardUnit[bi].XCase, GameScript.BoardUnit[bi].ZCase].Center;				
-				all_dist += 1;
+				all_count += 1;
 			}
 			
 			// No player unit left means there is nothing to approach.
-			if(all_dist <= 1) return;
+			if(all_count <= 1) return;
 			
-			all /= all_dist;
+			all /= all_count;
 			
 			for(int xx = 0; xx < GridScript.GridTX; xx++)
 			{
@@ -276,10 +276,10 @@ public static class AIScript
 		
 		// Caps steps to the moves AP allows: 7 AP at cost 2 gives 3 steps; above 2 steps a random
 		// length of at least 3 is taken.
-		int turn_ap = AI_ap / AI_cost_to_move;
-		int path_len = turn_ap;
-		if(path_len  > 2) path_len = Random.Range(3, turn_ap + 1);
-		if(path_len  > turn_ap) path_len = turn_ap;
+		int max_steps = AI_ap / AI_cost_to_move;
+		int path_len = max_steps;
+		if(path_len  > 2) path_len = Random.Range(3, max_steps + 1);
+		if(path_len  > max_steps) path_len = max_steps;
 		// The path may be shorter than the AP allows; this also keeps the index below valid.
 		if(path_len  > GridScript.AllWayPoint[0].xcaselist.Count) path_len = GridScript.AllWayPoint[0].xcaselist.Count;
 		
@@ -404,7 +404,7 @@ public static class AIScript
 
 		// Twenty random draws from the possible attacks; draws that fail AP, range or the coin
 		// flip are lost, so fewer attacks can be chosen. At most five are kept.
-		for(int qwert = 0; qwert < 20; qwert++)
+		for(int attempt = 0; attempt < 20; attempt++)
 		{
 			int TotalAttackPossible = AttackBuilderScript.TotalAttackPossible;
 			if(TotalAttackPossible > 0)

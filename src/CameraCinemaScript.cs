@@ -331,11 +331,11 @@ public static class CameraCinemaScript {
         GameController.TheCamera.transform.rotation = LastRotation = Quaternion.LookRotation(posl- posi) * Quaternion.Euler(0, 0, ExtraZRotation);
 
         if(GameScript.CameraShakeValue>0f) {
-            // Vertical shake follows a cosine whose amplitude decays at CameraShapeSpeed per
+            // Vertical shake follows a cosine whose amplitude decays at CameraShakeSpeed per
             // second and is clamped at zero.
             posi.y += GameScript.CameraShakeValue * Mathf.Cos(GameScript.CameraShakeCpt);
             GameScript.CameraShakeCpt += 180f * dt;
-            GameScript.CameraShakeValue -= dt * GameScript.CameraShapeSpeed;
+            GameScript.CameraShakeValue -= dt * GameScript.CameraShakeSpeed;
             if(GameScript.CameraShakeValue < 0f) {
                 GameScript.CameraShakeValue = 0f;
             }

@@ -496,7 +496,7 @@ public static class DialogScript
 			
 			if(VoiceChannel >= 0)
 			{
-				bool mute = GameController.PoolAudioSource[VoiceChannel].audio.isPlaying;
+				bool playing = GameController.PoolAudioSource[VoiceChannel].audio.isPlaying;
 				float t = GameController.PoolAudioSource[VoiceChannel].audio.time;
 				// Mouth movement reads the raw sample under the play head; clip.samples counts
 				// frames, so with multichannel audio the index and data layout differ from
@@ -508,7 +508,7 @@ public static class DialogScript
 				if(ts >= VoiceChannelData.Length)
 					ts = VoiceChannelData.Length-1;
 
-				if(mute)
+				if(playing)
 					val = VoiceChannelData[ts];
 			}
 			

@@ -24,7 +24,7 @@ public static class GameScript
 	public static float CameraMultiplierFadeObject = 1.0f;
 	public static float CameraShakeValue = 0.0f;
 	public static float CameraShakeCpt = 0.0f;
-	public static float CameraShapeSpeed = 0.0f;
+	public static float CameraShakeSpeed = 0.0f;
 
 	public static float CameraShaderClipperMinimumY = 100.0f;
 	public static float CameraShaderClipperMinimumY2 = 100.0f;	
@@ -459,7 +459,7 @@ public static class GameScript
 			BoardUnit[x].ZCase = BoardUnit[x+1].ZCase; 
 			BoardUnit[x].GameCharacterInstanceIndex = BoardUnit[x+1].GameCharacterInstanceIndex;
 			BoardUnit[x].AI_action_index = BoardUnit[x+1].AI_action_index;
-			BoardUnit[x].FistTimeAction = BoardUnit[x+1].FistTimeAction;
+			BoardUnit[x].FirstTimeAction = BoardUnit[x+1].FirstTimeAction;
 			
 			
 			// This assumes every unit after the removed one has a GameChara3D.
@@ -695,7 +695,7 @@ public static class GameScript
 		public int Orientation; 
 		
 		public int AI_action_index;
-		public bool FistTimeAction;
+		public bool FirstTimeAction;
 	}
 	
 	/// <summary>
@@ -787,14 +787,14 @@ public static class GameScript
 	public static void CalculStatData( ref GameCharacterInstance g )
 	{
 		int bapp = CharacterDataScript.GetBaseAP( g.ID );
-		int bori = bapp + g.SPD / 50;
-		int maxbori = bori + ( bori / 2 );
+		int ap_gain = bapp + g.SPD / 50;
+		int ap_cap = ap_gain + ( ap_gain / 2 );
 		
-		g.AP += bori;
+		g.AP += ap_gain;
 		
-		if( g.AP > maxbori )
+		if( g.AP > ap_cap )
 		{
-			g.AP = maxbori;
+			g.AP = ap_cap;
 		}
 		
 		g.MAX_AP = g.AP;
@@ -1132,7 +1132,7 @@ public static class GameScript
 		int div = 1000000;
 		bool we_should_display = false;
 		int tot = 0;
-		Vector4 id = Vector4.zero;
+		Vector4 info = Vector4.zero;
 		
 		for(int i = 0 ; i < 7; i++)
 		{
@@ -1140,8 +1140,8 @@ public static class GameScript
 			
 			if( f > 0 || we_should_display || i == 6)
 			{
-				s.GetSpriteInfoSize(ref id , 23 + f);
-				size[ tot ] = id.z * scale.x;
+				s.GetSpriteInfoSize(ref info , 23 + f);
+				size[ tot ] = info.z * scale.x;
 				total += size[tot];
 
 				det[ tot ] = f;
@@ -1176,7 +1176,7 @@ public static class GameScript
 		int div = 10000;
 		bool we_should_display = false;
 		int tot = 0;
-		Vector4 id = Vector4.zero;
+		Vector4 info = Vector4.zero;
 		
 		for(int i = 0 ; i < 5; i++)
 		{
@@ -1184,8 +1184,8 @@ public static class GameScript
 			
 			if( f > 0 || we_should_display || i == 4)
 			{
-				s.GetSpriteInfoSize(ref id , 23 + f);
-				size[ tot ] = id.z * scale.x;
+				s.GetSpriteInfoSize(ref info , 23 + f);
+				size[ tot ] = info.z * scale.x;
 				total += size[tot];
 
 				det[ tot ] = f;
@@ -1201,8 +1201,8 @@ public static class GameScript
 		}
 		
 
-		s.GetSpriteInfoSize(ref id , 36 );
-		size[ tot ] = id.z * scale.x;
+		s.GetSpriteInfoSize(ref info , 36 );
+		size[ tot ] = info.z * scale.x;
 		total += size[tot];
 		
 		det[ tot ] = 13;
@@ -1296,7 +1296,7 @@ public static class GameScript
 	public static void SetCameraShake( float value , float speed )
 	{
 		CameraShakeValue = value;
-		CameraShapeSpeed = speed;
+		CameraShakeSpeed = speed;
 		CameraShakeCpt = 0.0f;
 	}
 
@@ -1337,11 +1337,11 @@ public static class GameScript
 
 		if( CameraShakeValue > 0.0f )
 		{
-			 // The shake is vertical only. Its amplitude decays linearly at CameraShapeSpeed per
+			 // The shake is vertical only. Its amplitude decays linearly at CameraShakeSpeed per
 			 // second, and the phase advances 180 per second in radians.
 			 cpos.y += CameraShakeValue * Mathf.Cos( CameraShakeCpt );
 			 CameraShakeCpt += 180.0f * dt;
-			 CameraShakeValue -= dt * CameraShapeSpeed;
+			 CameraShakeValue -= dt * CameraShakeSpeed;
 			 
 			 if( CameraShakeValue < 0.0f )
 			 {
@@ -1507,7 +1507,7 @@ public static class GameScript
 		
 		CurrentSideBoardUnitSelected = GameCharacters[ BoardUnit[ CurrentBoardUnitSelected ].GameCharacterInstanceIndex ].SIDE;
 		
-		BoardUnit[ CurrentBoardUnitSelected ].FistTimeAction = true;
+		BoardUnit[ CurrentBoardUnitSelected ].FirstTimeAction = true;
 	}
 	
 	private static int debugv = 0;

@@ -40,13 +40,13 @@ public static class PHASE_enemy_unit_turn{
 		if(AIScript.AI_next_turn)return;
 		bool flash=false;
 		int OriginalOrientation=GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].Orientation;
-		if(GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].FistTimeAction){
+		if(GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].FirstTimeAction){
 			GameScript.DisableAllSilhouette();
 			GameScript.EnableSilhouette(GameScript.CurrentBoardUnitSelected, new Color(1.0f, 0.0f, 0.0f, 0.9f));
 			flash=true;
 		}
 		// Cleared after the check so the first-action highlight shows once per unit.
-		GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].FistTimeAction=false;
+		GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].FirstTimeAction=false;
         switch(AIScript.AI_current_action){
 	        case AIScript.Action.Move:
 	            {
