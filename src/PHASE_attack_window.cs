@@ -27,10 +27,8 @@ public static class PHASE_attack_window
 		GameScript.MpApPos = new Vector3(24.0f*4.0f,250.0f*4.0f,1.0f);
 		int	chara_index1;
 		chara_index1 = GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].GameCharacterInstanceIndex;
-		int	chara1AP;
-		chara1AP = GameScript.GameCharacters[chara_index1].AP;
 		// Hand the unit's AP to the window through WayPointLeftAP; a result of 100 writes it back.
-		GridScript.WayPointLeftAP = chara1AP;
+		GridScript.WayPointLeftAP = GameScript.GameCharacters[chara_index1].AP;
 		AttackBuilderScript.BuildListAttack();
 		
 		Choix = -1;

@@ -259,7 +259,7 @@ public static void Update(float dt)
 			TheReq = null;
 			AsyncReqScript.LoadAttackMotion(AttackBuilderScript.ListSelectedAttackID[CurrentAttackPlaying]);
 			SuperSkillAttack = false;
-			if ((int)AttackDataScript.Attacks[AttackBuilderScript.ListSelectedAttackID[CurrentAttackPlaying]].SuperAttackID != 0)
+			if (AttackDataScript.Attacks[AttackBuilderScript.ListSelectedAttackID[CurrentAttackPlaying]].SuperAttackID != AttackDataScript.SuperAttack.None)
 			{
 				SuperSkillAttack = true;
 				SuperAttackSkyBoxLoaded = false;
@@ -301,10 +301,10 @@ public static void Update(float dt)
 			}
 			break;
 		case 2:
-			CharacterGameScript cgscgs = GameScript.BoardUnit[AttackBuilderScript.IndexBoardUnit_from].GameChara3D.GetComponent<CharacterGameScript>();
+			CharacterGameScript cgs_from = GameScript.BoardUnit[AttackBuilderScript.IndexBoardUnit_from].GameChara3D.GetComponent<CharacterGameScript>();
 			// Moves on only once the swing has ended, the busy timer has run out and the damage
 			// counter has caught up with TotalDamage.
-			if ( (cgscgs.Etat == CharacterGameScript.State.Idle) && 
+			if ( (cgs_from.Etat == CharacterGameScript.State.Idle) && 
 				GameScript.GameBusyCpt<=0 &&
 				CurrentTotalDamage==TotalDamage)
 			{
@@ -338,8 +338,8 @@ public static void Update(float dt)
 					}
 
 					GameScript.BoardUnit[AttackBuilderScript.IndexBoardUnit_from].Orientation = AttackBuilderScript.OriginalOrientationFrom;
-					cgscgs.GoOriente();
-					cgscgs.ShowWeaponAgain();
+					cgs_from.GoOriente();
+					cgs_from.ShowWeaponAgain();
 					AttackNameWindow.RemoveAttackName();
 					GameScript.InfoWindow[0].SetActiveCharacterIndex(GameScript.BoardUnit[AttackBuilderScript.indexBoardUnit_to].GameCharacterInstanceIndex, 0, 430);
 					if (GameScript.GameCharacters[CharIndexTo].HP==0)

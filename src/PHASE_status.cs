@@ -239,8 +239,7 @@ public static class PHASE_status
 				Chara3D.SetActive(true);
 				Chara3D.transform.position = new Vector3(0.0f, 0.25f, 2.2f);
 				Chara3D.transform.rotation = Quaternion.Euler(0.0f, 180.0f, 0.0f);
-				CharacterDialog2DScript script;
-				script = Chara3D.GetComponent<CharacterDialog2DScript>(); script.CloseMouth();
+				Chara3D.GetComponent<CharacterDialog2DScript>().CloseMouth();
 
 				GameScript.DisplayLoading = false;
 				StatusScene.SetActive(true);
