@@ -1648,8 +1648,7 @@ public static uint runjoy()
 /// </summary>
 public static GameObject GetLightFromPool()
 {
-GameObject obj=FromDynamic(IndexLight,8);
-return obj;
+return FromDynamic(IndexLight,8);
 }
 
 

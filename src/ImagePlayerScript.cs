@@ -10,18 +10,18 @@ public static class ImagePlayerScript
 	/// Etat drives a three-step sequence: 0 starts audio and resets counters on the first Update, 1
 	/// plays frames until the end or a skip, 2 waits for the exit fade.
 	/// </summary>
-	private static int Etat = (int)0 ;
+	private static int Etat = 0 ;
 	private static int Index ;
 
-	private static float Frame = (float)0.0f ;
-	private static float FrameRate = (float)0.0f ;
+	private static float Frame = 0.0f ;
+	private static float FrameRate = 0.0f ;
 	private static int AudioChannel ;
 
 	private static int vsyncprevious = 0 ;
 	private static int frprevious = 0 ;
 	private static string BaseName = null ;
 	
-	private static float LastFrame = (float)0.0f ;
+	private static float LastFrame = 0.0f ;
 
 	private static bool NeedClean = false ;
 	private static AudioClip SoundClip = null ;

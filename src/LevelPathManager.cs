@@ -668,8 +668,7 @@ public class LevelPathManager
     /// </summary>
     public static void MapAbsolutePathPositionToUniversePosition(MovementPathData pathData, Vector3 currentPathPos, ref Vector3 universePos)
     {
-        Vector3 pointToCastOnAxisNormalized = currentPathPos - pathData.pathPlane.planeCenter;
-        MapPathPositionRelativePlaneToUniversePosition(pathData, pointToCastOnAxisNormalized, ref universePos);
+        MapPathPositionRelativePlaneToUniversePosition(pathData, currentPathPos - pathData.pathPlane.planeCenter, ref universePos);
     }
 
     public static void MapPathPositionRelativePlaneToUniversePosition(MovementPathData pathData, Vector3 currentPathPos, ref Vector3 universePos)
@@ -874,7 +873,7 @@ public class LevelPathManager
 			index = levelPath.numPathPoints - 2;
 		}
 
-		bool notFound = false;
+		bool found = false;
 		int lastIndex = -1;
 		Vector3 pointInPath;
 		pointInPath.x = 0;
@@ -883,7 +882,7 @@ public class LevelPathManager
 
 		int checkOverrideIndex = index;
 		float percentageFromPath = pathData.pathPlane.percentage;
-		while (!notFound)
+		while (!found)
 		{
 			Vector3 checkPosition = pointInPath;
 			float checkPercent = percentageFromPath;
@@ -897,7 +896,7 @@ public class LevelPathManager
 				if (index - 1 < 0) //check if we are at the end
 				{
 					index = 0;
-					notFound = true;
+					found = true;
 				}
 				else
 				{
@@ -912,7 +911,7 @@ public class LevelPathManager
 						//our stored value is closer, use that
 						index = checkOverrideIndex;
 						percentageFromPath = checkPercent;
-						notFound = true;
+						found = true;
 					}
 					else
 					{
@@ -930,7 +929,7 @@ public class LevelPathManager
 				{
 					index = levelPath.numPathPoints - 2;
 					lastIndex = levelPath.numPathPoints - 1;
-					notFound = true;
+					found = true;
 				}
 				else
 				{
@@ -943,7 +942,7 @@ public class LevelPathManager
 						//our stored value is closer, use that
 						index = checkOverrideIndex;
 						percentageFromPath = checkPercent;
-						notFound = true;
+						found = true;
 					}
 					else
 					{
@@ -955,7 +954,7 @@ public class LevelPathManager
 			}
 			else
 			{
-				notFound = true;
+				found = true;
 			}
 		}
 

@@ -33,8 +33,7 @@ public static class SystemDasScript {
 		for(int trycpt = 0; AttackBuilderScript.TotalAttackSelected==0 && trycpt<3 ;trycpt++)
 		{
 			// test another random attack
-			int attackcount = AttackBuilderScript.TotalAttackPossible;			
-			int pattern = Random.Range(0,attackcount);
+			int pattern = Random.Range(0,AttackBuilderScript.TotalAttackPossible);
 			int did = AttackBuilderScript.ListPossibleAttackID[pattern];
 			int apneeded = AttackDataScript.Attacks[did].ApNeeded;
 			int range = AttackDataScript.Attacks[did].Range;
@@ -44,9 +43,7 @@ public static class SystemDasScript {
 			}
 		}
 
-		int current_orientation = GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].Orientation;
-
-		AttackBuilderScript.OriginalOrientationFrom = current_orientation;
+		AttackBuilderScript.OriginalOrientationFrom = GameScript.BoardUnit[GameScript.CurrentBoardUnitSelected].Orientation;
 
 		
 		GameScript.CurrentBoardUnitSelected = oldboardunit;
@@ -388,8 +385,7 @@ public static class SystemDasScript {
 			// Eases toward the target rotation at a rate of 8 per second, not a fixed time.
 			GameController.DynamicObject[GameScript.IndexActionBreak3D].transform.rotation = Quaternion.Lerp(from , to , dt*8);
 			
-			Quaternion current = GameController.DynamicObject[GameScript.IndexActionBreak3D].transform.rotation;
-			NumberScript.gameObject.transform.rotation = current;
+			NumberScript.gameObject.transform.rotation = GameController.DynamicObject[GameScript.IndexActionBreak3D].transform.rotation;
 			// number follow value
 			if(DestValue!=CurrentValue)
 			{

@@ -232,8 +232,7 @@ public static class TheJoyScript {
 			CalibrationVector +=v;
 			v = CalibrationVector;
 			v.Normalize();
-			Quaternion Calibrate = Quaternion.FromToRotation(v, new Vector3(-1,0,0));
-			CalibrationMatrix = Calibrate;
+			CalibrationMatrix = Quaternion.FromToRotation(v, new Vector3(-1,0,0));
 			CalibrationFrameCpt--;
 		}
 		return CalibrationFrameCpt>0;

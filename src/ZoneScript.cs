@@ -462,9 +462,7 @@ public static class ZoneScript
 			Vertex[i].x=verte[i].x;
 			Vertex[i].y=verte[i].y;
 			Vertex[i].z=verte[i].z;
-			float cc=(i<mycolor.Length)?mycolor[i].r:1;
-
-			Vertex[i].w=cc;
+			Vertex[i].w=(i<mycolor.Length)?mycolor[i].r:1;
 		}
 
 
