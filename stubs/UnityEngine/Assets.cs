@@ -258,8 +258,6 @@ namespace UnityEngine
 	public static class Graphics
 	{
 		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
-		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera) { }
-		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submesh) { }
 		public static void Blit(Texture source, RenderTexture dest) { }
 	}
 

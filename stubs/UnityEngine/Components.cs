@@ -119,7 +119,6 @@ namespace UnityEngine
 		public int timeSamples
 		{
 			get { return clip == null ? 0 : (int)(time * clip.frequency); }
-			set { if (clip != null) time = (float)value / clip.frequency; }
 		}
 
 		public void Play() { startDsp = Time.dspClock; pausedAt = -1; }

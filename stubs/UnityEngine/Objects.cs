@@ -81,7 +81,6 @@ namespace UnityEngine
 
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name)
 		{
@@ -105,7 +104,7 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+		public bool active { get { return activeInHierarchy; } }
 
 		public void SetActive(bool value)
 		{
@@ -234,8 +233,6 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component { return gameObjectValue.GetComponent<T>(); }
 		public T[] GetComponents<T>() where T : Component { return gameObjectValue.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return gameObjectValue.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return gameObjectValue.GetComponentsInChildren(type, includeInactive); }
 
 		// Engine work done each frame after Update (animation, sound).
 		internal virtual void EngineUpdate(float dt) { }
@@ -332,7 +329,6 @@ namespace UnityEngine
 			else rotation = q * rotation;
 		}
 
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
 
 		// The old form: turns about an axis through the object's own position, by radians.
 		public void RotateAround(Vector3 axis, float radians) { RotateAround(position, axis, radians * Mathf.Rad2Deg); }
