@@ -284,8 +284,7 @@ public class Player
 	static GameObject Effect(string name, Type script, bool light)
 	{
 		GameObject go = Prefab(name, script);
-		GameObject ps = Make("Particles", go.transform);
-		ps.AddComponent<ParticleSystem>();
+		Make("Particles", go.transform).AddComponent<ParticleSystem>();
 		if (light) Make("Light", go.transform).AddComponent<Light>();
 		return go;
 	}
@@ -371,8 +370,7 @@ public class Player
 			Transform hips = Make("mixamorig:Hips", body.transform).transform;
 			Make("mixamorig:LeftHand", hips).transform.localPosition = new Vector3(-0.3f, 1.0f, 0.2f);
 			Make("mixamorig:RightHand", hips).transform.localPosition = new Vector3(0.3f, 1.0f, 0.2f);
-			Animator anim = body.AddComponent<Animator>();
-			anim.runtimeAnimatorController = controller;
+			body.AddComponent<Animator>().runtimeAnimatorController = controller;
 			body.AddComponent<CharacterGameScript>();
 			Host.Register(ch, body);
 

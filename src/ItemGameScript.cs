@@ -162,8 +162,7 @@ public class ItemGameScript : MonoBehaviour
 			ArrivePos += new Vector3( 0.0f , 1.0f , 0.0f );
 		}
 
-		float d = Vector3.Distance( StartPos , ArrivePos );
-		Duration = d / 7.0f;
+		Duration = Vector3.Distance( StartPos , ArrivePos ) / 7.0f;
 		if( Duration < 0.35f )
 		{
 			Duration = 0.35f;
@@ -210,8 +209,7 @@ public class ItemGameScript : MonoBehaviour
 				GameScript.AddItemToBattle( ID , Nb , XCase , ZCase , Orientation , Root );
 			}
 
-			CharacterGameScript cgs = receiver.GetComponent<CharacterGameScript>();
-			cgs.SetItemReceived( ID );
+			receiver.GetComponent<CharacterGameScript>().SetItemReceived( ID );
 			return;
 		}
 

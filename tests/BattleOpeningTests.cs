@@ -18,7 +18,7 @@ public class BattleOpeningTests
 		new TestGame().Run("frames 1");
 		GameScript.GameCharacterInstance leandre = GameScript.GameCharacters[Character(CharacterDataScript.CharacterID.C_Leandre)];
 		Assert.True(leandre.HP > 0);
-		Assert.Equal(0, (int)leandre.SIDE);
+		Assert.Equal(CharacterDataScript.Side.Friend, leandre.SIDE);
 		Assert.Equal(ItemDataScript.ItemID.I_GoldBag, leandre.CarryItemsID[0]);
 		Assert.Equal(ItemDataScript.ItemID.I_Bread, leandre.CarryItemsID[1]);
 	}

@@ -36,8 +36,7 @@ namespace Dest.Math
 		/// </summary>
 		public static CubicSpline3 Create()
 		{
-			GameObject obj = new GameObject("CubicSpline3");
-			return obj.AddComponent<CubicSpline3>();
+			return new GameObject("CubicSpline3").AddComponent<CubicSpline3>();
 		}
 
 		public void AddVertexLast(Vector3 vertex)
