@@ -186,14 +186,13 @@ public static class CameraCinemaScript {
             case CineMode.AttaqueFromDistance:
                 LinkOffset = new Vector3(0f, 2.8f, -6.5f);
                 LookOffset = new Vector3(0f, 1.5f, 0f);
-                // Random yaw from -22 to 22 degrees. The sign checks below read link.rotation.y,
-                // which is a quaternion component and not an angle in degrees.
+                // Random yaw from -22 to 22 degrees, kept at least 10 degrees to either side.
                 LinkRotation = new Vector3(0f, Random.Range(0, 45) - 22, 0f);
                 if (LinkRotation.y >= 0)
-                    if (link.rotation.y < 10)
+                    if (LinkRotation.y < 10)
                         LinkRotation.y = 10;
                 if (LinkRotation.y < 0)
-                    if (link.rotation.y >= -10)
+                    if (LinkRotation.y >= -10)
                         LinkRotation.y = -10;
                 LookRotation = new Vector3(0, 0f, 0f);
                 break;

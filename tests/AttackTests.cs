@@ -236,5 +236,17 @@ public class AttackTests
 		Assert.Equal(33, PHASE_play_attack.CurrentAttackHit);
 		Assert.Equal(100 - 33 * PHASE_play_attack.CurrentAttackResult, Unit(1).HP);
 		Assert.Equal(1, Unit(0).AP);
+		// The shot from a distance looks from 10 to 22 degrees to either side of the shooter.
+		FieldInfo linkRotation = typeof(CameraCinemaScript).GetField("LinkRotation", BindingFlags.NonPublic | BindingFlags.Static);
+		bool wider = false;
+		for (int i = 0; i < 40; i++)
+		{
+			CameraCinemaScript.Start(0, 1, CameraCinemaScript.CineMode.AttaqueFromDistance, 32f);
+			float yaw = Mathf.Abs(((Vector3)linkRotation.GetValue(null)).y);
+			Assert.InRange(yaw, 10f, 22f);
+			wider |= yaw > 10f;
+			CameraCinemaScript.Stop(0f);
+		}
+		Assert.True(wider);
 	}
 }
