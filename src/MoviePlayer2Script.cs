@@ -20,6 +20,7 @@ public static class MoviePlayer2Script
 	private static RenderTexture VideoTexture = null ;
 	private static float Cpt = 0.0f ;
 	private static int Index = 0 ;
+	private static int AudioChannel ;
 
 	public static void Init(string name)
 	{
@@ -60,7 +61,7 @@ public static class MoviePlayer2Script
 			GameController.SpeedFade = -2.0f ;
 			MTexture.Play() ;
 
-			GameController.PlayExtra2D(MTexture.audioClip, 1.0f, 1.0f, 0.0f) ;
+			AudioChannel = GameController.PlayExtra2D(MTexture.audioClip, 1.0f, 1.0f, 0.0f) ;
 
 			TheJoyScript.JoyRebond |= TheJoyScript.JOY_A ;
 			TheJoyScript.JoyButton = 0 ;
@@ -82,9 +83,10 @@ public static class MoviePlayer2Script
 				Index = i ;
 			}
 
-			// Skipping only stops the movie; the isPlaying check below then starts the exit fade.
+			// Skipping stops the movie and its sound; the isPlaying check below then starts the exit fade.
 			if((TheJoyScript.JoyButton & TheJoyScript.JOY_A) != 0){
 				MTexture.Stop() ;
+				GameController.PoolAudioSource[AudioChannel].audio.Stop() ;
 			}
 			if(MTexture.isPlaying == false && GameController.WantExit == false){
 				MTexture.Stop() ;

@@ -181,6 +181,15 @@ public class UnusedPartsTests
 		MoviePlayer2Script.Free();
 		Assert.False(GameController.GCO.VideoPlane.activeSelf);
 		Assert.Null(GameController.GCO.VideoPlane.renderer.material.mainTexture);
+
+		// A skip stops the sound with the picture.
+		MoviePlayer2Script.Init("extra.ogv");
+		Frames(1, MoviePlayer2Script.Update);
+		TheJoyScript.JoyButton = TheJoyScript.JOY_A;
+		Frames(1, MoviePlayer2Script.Update);
+		Assert.True(GameController.WantExit);
+		Assert.Null(Playing(track));
+		MoviePlayer2Script.Free();
 	}
 
 	[Fact]
