@@ -124,8 +124,8 @@ public static class TheJoyScript {
 	
 	
 	/// <summary>
-	/// Hit test on a rectangle with inclusive top-left and exclusive bottom-right edges; always
-	/// misses while a touch is still being held from before.
+	/// Hit test on a rectangle with inclusive top-left and exclusive bottom-right edges; a hit
+	/// makes every hit test miss while that touch is still held.
 	/// </summary>
 	public static bool TouchZone(int x, int y, int tx, int ty){
 			
@@ -136,6 +136,7 @@ public static class TheJoyScript {
 				int vy = ListTouchFinger[j].y;
 				
 				if ((vx>=x)&&(vx<x+tx)&&(vy>=y)&&(vy<y+ty)) {
+					TouchRebond = true;
 					return true;
 				}
 		}
@@ -153,6 +154,7 @@ public static class TheJoyScript {
 				int vy = ListTouchFinger[j].y;
 				
 				if ((vx>=x)&&(vx<x+tx)&&(vy>=y)&&(vy<y+ty)) {
+					TouchRebond = true;
 					return j;
 				}
 		}

@@ -193,6 +193,23 @@ public class UnusedPartsTests
 	}
 
 	[Fact]
+	public void ATouchZoneHitIsTakenOnceAndAgainOnlyAfterTheButtonIsReleased()
+	{
+		BootWithoutPhases();
+		// (100, 620) in Unity's pixels, y up, is (100, 100) of the 1280x720 layout, y down.
+		Host.SetMouse(100, 620, true, false);
+		TheJoyScript.Run();
+		Assert.True(TheJoyScript.TouchZone(50, 50, 100, 100));
+		TheJoyScript.Run();
+		Assert.False(TheJoyScript.TouchZone(50, 50, 100, 100));
+		Host.SetMouse(100, 620, false, false);
+		TheJoyScript.Run();
+		Host.SetMouse(100, 620, true, false);
+		TheJoyScript.Run();
+		Assert.Equal(0, TheJoyScript.TouchZoneIndex(50, 50, 100, 100));
+	}
+
+	[Fact]
 	public void ImagePlayerShowsEachImageOfTheSequenceWithItsSoundAndEndsAfterTheLastFrame()
 	{
 		BootWithoutPhases();
